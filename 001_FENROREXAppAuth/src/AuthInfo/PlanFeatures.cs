@@ -1,0 +1,26 @@
+using System.Runtime.InteropServices;
+
+namespace FENROREX.AppAuth.AuthInfo {
+    public interface IPlanFeatures {
+        bool IsFeedbackFeatureEnabled   { get; }
+        bool IsDemoMode                 { get; }
+        bool IsTopDefectsFeatureEnabled { get; }
+    }
+
+    /// <summary>
+    /// Flags come as ints from native code; only the value 1 counts as true, and any other value
+    /// reads as false.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct ExternPlanFeatures : IPlanFeatures {
+        private int _isFeedbackFeatureEnabled;
+        private int _isDemoMode;
+        private int _isTopDefectsFeatureEnabled;
+
+        public bool IsFeedbackFeatureEnabled => _isFeedbackFeatureEnabled == 1;
+
+        public bool IsDemoMode => _isDemoMode == 1;
+
+        public bool IsTopDefectsFeatureEnabled => _isTopDefectsFeatureEnabled == 1;
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+
+namespace FantasyNet
+{
+    public interface IResult<TResult>
+    {
+        /// <summary>
+        /// Handlers are optional; err receives the failure as an Exception.
+        /// </summary>
+        void Match(Action<TResult> ok = null, Action<Exception> err = null);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Windows;
+
+namespace FENROREX.FENTEVIA.Pages.SearchEngine
+{
+    /// <summary>
+    /// View interface for the <see cref="IPartNamesModel"/>.
+    /// </summary>
+    internal interface IPartNamesView
+    {
+        IEnumerable<int> PartIds { get; }
+
+        /// <summary>
+        /// Takes all names as a single string, not one per id.
+        /// </summary>
+        void SetPartNames(string partNames);
+    }
+}
