@@ -10,4 +10,11 @@ namespace FantasyNet
         /// </summary>
         void Match(Action<TResult> ok = null, Action<Exception> err = null);
     }
+
+    /// <summary>
+    /// Result without a value of its own; Ok passes a placeholder object.
+    /// </summary>
+    public interface IResult : IResult<object>
+    {
+    }
 }

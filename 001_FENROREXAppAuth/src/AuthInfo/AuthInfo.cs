@@ -2,17 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.AuthInfo {
-    public interface IAuthInfo : IEquatable<IAuthInfo> {
-        string        Token   { get; }
-        ISessionData Session { get; }
-    }
-
-    public interface ISessionData : IEquatable<ISessionData> {
-        uint         CustomerId   { get; }
-        uint         LineId       { get; }
-        IPlanFeatures PlanFeatures { get; }
-    }
-    
     /// <summary>
     /// Equality looks only at Session, so two infos with different tokens but the same customer and
     /// line compare equal.

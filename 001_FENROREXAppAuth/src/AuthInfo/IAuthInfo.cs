@@ -3,7 +3,7 @@ namespace FENROREX.AppAuth.AuthInfo
 	/// <summary>
 	/// Interface for Auth Info
 	/// </summary>
-	public interface IAuthInfo
+	public interface IAuthInfo : System.IEquatable<IAuthInfo>
 	{
 		/// <summary>
 		/// Token

@@ -3,7 +3,7 @@ namespace FENROREX.AppAuth.AuthInfo
 	/// <summary>
 	/// Session data
 	/// </summary>
-	public interface ISessionData
+	public interface ISessionData : System.IEquatable<ISessionData>
 	{
 		/// <summary>
 		/// Customer Id

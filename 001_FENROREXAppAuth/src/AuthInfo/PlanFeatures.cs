@@ -1,12 +1,6 @@
 using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.AuthInfo {
-    public interface IPlanFeatures {
-        bool IsFeedbackFeatureEnabled   { get; }
-        bool IsDemoMode                 { get; }
-        bool IsTopDefectsFeatureEnabled { get; }
-    }
-
     /// <summary>
     /// Flags come as ints from native code; only the value 1 counts as true, and any other value
     /// reads as false.

@@ -2,11 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.LicenseInfo {
-    public interface IAuth {
-        string  Key { get; }
-        uint    ActivationId { get; }
-    }
-
     /// <summary>
     /// Sequential layout to match the native auth record.
     /// </summary>

@@ -3,60 +3,6 @@ using System.Runtime.InteropServices;
 using FENROREX.AppAuth.AuthInfo;
 using System.Globalization;
 namespace FENROREX.AppAuth.LicenseInfo {
-    public interface ILicenseData {
-        /// <summary>
-    /// Дата активации
-    /// </summary>
-    DateTime CreatedDate { get; }
-    
-    /// <summary>
-    /// Следующий платёж
-    /// </summary>
-    DateTime NextPayment { get; }
-    
-    /// <summary>
-    /// Идентификатор продукта
-    /// </summary>
-    int    ProductId { get; }
-    
-    /// <summary>
-    /// Номер заказа на Paddle
-    /// </summary>
-    string OrderNumber { get; }
-
-    /// <summary>
-    /// Тип лиценазии
-    /// </summary>
-    string LicenseType { get; }
-
-    /// <summary>
-    /// Активированный ключ
-    /// </summary>
-    string LicenseKey { get; }
-    
-    /// <summary>
-    /// Информация об аутентикации
-    /// </summary>
-    IAuth Auth { get; }
-    
-    /// <summary>
-    /// Информация о пользователе
-    /// </summary>
-    IClient Client { get; }
-    
-    /// <summary>
-    /// Информация о тарифном плане
-    /// </summary>
-    IPlanInfo PlanInfo { get; }
-    
-    /// <summary>
-    /// Сервисная информация о тарифном плане
-    /// </summary>
-    IPlanFeatures PlanFeatures { get; }
-    
-    INotification Notification { get; }
-    }
-
     /// <summary>
     /// Sequential layout mirroring the engine's license record, including the nested structs; the
     /// field order must match it.

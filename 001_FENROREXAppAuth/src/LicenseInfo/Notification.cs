@@ -2,12 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.LicenseInfo {
-    public interface INotification {
-        bool IsNeedShow     { get; }
-        TimeSpan RepeatPeriod { get; }
-        string  Message      { get; }
-    }
-    
     /// <summary>
     /// Show is an int flag and Repeat a count of seconds.
     /// </summary>

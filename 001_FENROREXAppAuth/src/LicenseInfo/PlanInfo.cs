@@ -3,21 +3,6 @@ using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.LicenseInfo {
     /// <summary>
-    /// Информация о тарифном плане
-    /// </summary>
-    public interface IPlanInfo {
-        /// <summary>
-        /// Идентификатор тарифного плана
-        /// </summary>
-        uint PlanId { get; }
-        
-        /// <summary>
-        /// Название тарифного плана
-        /// </summary>
-        string PlanName { get; }
-    }
-
-    /// <summary>
     /// Sequential layout matching the native plan record. PlanName is owned by the engine until
     /// Dispose.
     /// </summary>
