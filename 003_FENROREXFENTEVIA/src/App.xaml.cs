@@ -92,7 +92,7 @@ namespace FENROREX.FENTEVIA
 
             var assembly = Assembly.LoadFrom(assemblyPath);
 
-            _logger.Trace($"Loaded assembly from '{assemblyPath}'");
+            _logger?.Trace($"Loaded assembly from '{assemblyPath}'");
 
             return assembly;
         }

@@ -1,7 +1,5 @@
 using System.Windows;
-using FENROREX.FENTEVIA.Component.TopMenu;
 using FENROREX.FENTEVIA.Domain;
-using FENROREX.FENTEVIA.Domain.Core.Licensing;
 using FENROREX.FENTEVIA.Domain.DemoView;
 using FENROREX.FENTEVIA.Domain.JobContext;
 using FENROREX.FENTEVIA.Domain.UiNavigation;
@@ -22,7 +20,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FENROREX.FENTEVIA.Model;
-using FENROREX.Toolkit.ExMarkup;
 using Key = System.Windows.Input.Key;
 
 namespace FENROREX.FENTEVIA

@@ -267,7 +267,7 @@ namespace FENROREX.FENTEVIA.Domain.DemoView
 
         public void Dispose()
         {
-            _tokenSource.Dispose();
+            _tokenSource?.Dispose();
         }
 
         #endregion

@@ -60,6 +60,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
         public void Bind(IView view)
         {
             _view = Fp.Some(view as IRootButtonView);
+            IsBound = true;
             // Auth polling starts only once a view is bound.
             StartObserveServerState();
         }
@@ -102,8 +103,8 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
         public void Dispose()
         {
             _cacheUpdate.Dispose();
+            _cancellationTokenSource.Cancel();
             _cancellationTokenSource.Dispose();
-            _task?.Dispose();
         }
     }
 }

@@ -73,7 +73,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
 
             ContentAvailability = new DefectMainPagePermissionView(ap.DefectMainPageFeaturesModel);
 
-            SelectPart = ReactiveCommand.Create<int[]>(ExecuteSelectPartCommand);
+            SelectPart = FENROREX.Toolkit.Rx.ReactiveCommand.Create<int[]>(ExecuteSelectPartCommand);
         }
 
         public DefectMainPagePermissionView ContentAvailability { get; }
@@ -119,10 +119,9 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
 
         private void ExecuteChangeDefectLanguage(int lcid)
         {
-            // A language switch reuses the activation values and keeps the parameter's own Lcid as
-            // the initial language. Only the displayed language changes.
-            _parameter.Match(
-                p => { UpdateViewModel(p.Parameter.DefectId, p.Parameter.PartIds, p.Parameter.ProcessId, lcid, p.Parameter.Lcid); }, null);
+            // A language switch reuses the values of the defect shown, also after a Back restore,
+            // and keeps its initial language. Only the displayed language changes.
+            UpdateViewModel(_internalNavState.DefectId, _internalNavState.PartsId, _internalNavState.ProcessId, lcid, _internalNavState.InitialLcid);
         }
 
         private void ExecuteSelectPartCommand(int[] partIds)
@@ -133,7 +132,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
                 new OpenPageParameters<DefectIconSliderParameters>
                 {
                     ViewUriKey = "FENTEVIA.Keys.DefectIconSliderPage",
-                    Parameter = new DefectIconSliderParameters {ProcessId = DefectView.ProcessId, PartIds = partIds}
+                    Parameter = new DefectIconSliderParameters {ProcessId = _internalNavState.ProcessId, PartIds = partIds}
                 };
         }
 
@@ -256,8 +255,8 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
                     (LangFilterView as IDisposable)?.Dispose();
                     LangFilterView = new LangFilterView(
                         _languageProvider,
-                        translated.Lcid,
-                        ReactiveCommand.Create<int>(ExecuteChangeDefectLanguage));
+                        FENROREX.Toolkit.Rx.ReactiveCommand.Create<int>(ExecuteChangeDefectLanguage),
+                        translated.Lcid);
 
                     LangFlowDirection = GetFlowDirectionForLanguage(translated.Lcid);
                     // The icon and defect views are separate objects and don't follow this

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using FENTEVIA.View.Core.UIController;
-using FENTEVIA.ViewModel;
 using FENROREX.Toolkit.Wpf.Core;
 using FENROREX.Toolkit.Wpf.Core.Controller;
 using FENROREX.Toolkit.Wpf.Core.Controller.Attribute;

@@ -1,5 +1,4 @@
 using FENTEVIA.View.Core.UIController;
-using FENTEVIA.ViewModel;
 using FENROREX.Toolkit.Wpf.Core;
 using FENROREX.Toolkit.Wpf.Core.Controller;
 using FENROREX.Toolkit.Wpf.Core.Controller.Attribute;

@@ -183,7 +183,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
         private static string GetUserName(object userObject) =>
             Some(userObject as IUser)
                 .Map(user => user.Name)
-                .SomeOr(null);
+                .SomeOr((string) null);
 
         private void ExecuteResetError()
         {

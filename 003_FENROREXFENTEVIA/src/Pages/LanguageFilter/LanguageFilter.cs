@@ -15,7 +15,7 @@ namespace FENROREX.FENTEVIA.Pages.LanguageFilter
     using FENROREX.Toolkit.Wpf.Localization;
     using Reactive.Bindings;
 
-    internal class LanguageFilter : INotifyPropertyChanged, IDisposable, ILanguageFilterModel, IViewModelParameter<ILanguageFilterModel>
+    internal class LangFilterView : INotifyPropertyChanged, IDisposable, ILanguageFilterModel, IViewModelParameter<ILanguageFilterModel>
     {
         /// <summary>
         /// A single shared instance with Lcid -1 stands for the multi-language choice.
@@ -27,7 +27,7 @@ namespace FENROREX.FENTEVIA.Pages.LanguageFilter
         private ObservableCollection<ILanguageData> _languages = new ObservableCollection<ILanguageData>();
         private ILanguageData _currentLanguage;
 
-        public LanguageFilter(IContentLanguageProvider languageProvider, ICommand selectLangCommand, int initialLcid)
+        public LangFilterView(IContentLanguageProvider languageProvider, ICommand selectLangCommand, int initialLcid)
         {
             this._languageProvider = languageProvider;
             this.SelectLanguage = selectLangCommand;

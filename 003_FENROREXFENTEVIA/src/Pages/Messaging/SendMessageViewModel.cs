@@ -162,7 +162,7 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         {
             // Handles only IViewModelParameter<NewSolutionFeedbackParameters>, gated by IsBound,
             // because applying it activates the bound view.
-            Either(Some(parameter as IViewModelParameter<NewSolutionFeedbackParameters>), _ => IsBound)
+            Fp.Either(Some(parameter as IViewModelParameter<NewSolutionFeedbackParameters>), _ => IsBound)
                 .Then.Match(param => { ApplyParameter(param.Parameter); });
         }
 

@@ -145,7 +145,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             {
                 if (weak.TryGetTarget(out var view))
                 {
-                    view.SetPartNames(ConvertToNames(view.PartIds));
+                    view.SetPartNames(GetNames(view.PartIds.Cast<object>().ToArray()));
                 }
             }
         }

@@ -21,6 +21,9 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
         DefectTags,
         HighlightedPart,
         DefectId,
-        HighlightedTagsPart
+        HighlightedTagsPart,
+        DefectTagFound = HighlightedPart,
+        DefectStandardNumber = DefectCustomerName,
+        DefectUniqueNumber = DefectId
     }
 }

@@ -2,7 +2,6 @@ namespace FENROREX.FENTEVIA.Pages.SettingsMenu
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Utilities;
 
     public partial class SettingsMenu : FENTEVIAPageBase
     {

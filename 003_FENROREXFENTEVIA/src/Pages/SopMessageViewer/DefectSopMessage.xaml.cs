@@ -13,7 +13,6 @@ using FantasyNet;
 using FENROREX.FENTEVIA.Model.Languages;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.FENTEVIA.Pages.DefectMainPage;
-using FENROREX.FENTEVIA.Utilities;
 using FENROREX.Toolkit.Wpf;
 
 namespace FENROREX.FENTEVIA.Pages.SopMessageViewer

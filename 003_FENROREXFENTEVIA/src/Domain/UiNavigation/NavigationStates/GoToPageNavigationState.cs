@@ -1,5 +1,4 @@
 using FantasyNet;
-using FENROREX.FENTEVIA.Model.UiNavigation;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.Toolkit.Wpf.Attached;
 using NLog;

@@ -1,4 +1,3 @@
-using FENROREX.FENTEVIA.Model.UiNavigation;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.Toolkit.Wpf.Attached;
 using NLog;

@@ -2,7 +2,6 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Utilities;
 
     /// <summary>
     /// Interaction logic for AQLCalculator.xaml
