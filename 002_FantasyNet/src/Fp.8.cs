@@ -103,7 +103,7 @@ namespace FantasyNet
             foreach(var result in collection) {
                 result.Match(null, e => errorList.Add(e));
             }
-            return errorList.Count != 0 ? (IOption<IEnumerable<Exception>>)Some(errorList) : None<IEnumerable<Exception>>();
+            return errorList.Count != 0 ? Some<IEnumerable<Exception>>(errorList) : None<IEnumerable<Exception>>();
         }
 
         /// <summary>
