@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FENROREX.FENTEVIA.Environments.Stubs;
+using FENROREX.FENTEVIA.Model.CacheModel;
+using FENROREX.FENTEVIA.Model.Job;
+using FENROREX.FENTEVIA.Model.Job.Containers;
+using FENROREX.FENTEVIA.Model.Job.Users;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace FENTEVIA.Tests
+{
+    public class JobModelTests : ICacheFolderProvider, IDisposable
+    {
+        public string CacheFolderPath { get; } = Directory.CreateDirectory(
+            Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public void Dispose() => Directory.Delete(CacheFolderPath, true);
+
+        private CatalogueStore Store(params CatalogueUser[] users)
+        {
+            var catalogue = new Catalogue
+            {
+                Users = users.ToList(),
+                Containers = new List<CatalogueContainer>
+                {
+                    new CatalogueContainer { Id = 7, ProcessId = 2, JobNumber = "J-7", Name = "Jar" },
+                },
+            };
+            File.WriteAllText(Path.Combine(CacheFolderPath, CatalogueStore.FileName), JsonConvert.SerializeObject(catalogue));
+            var store = new CatalogueStore(this);
+            store.Reload();
+            return store;
+        }
+
+        private static CatalogueUser User(int id, string level) =>
+            new CatalogueUser { Id = id, Name = "U" + id, Level = level, Pin = "12" + id };
+
+        [Fact]
+        public void Login_checks_the_pin_and_logout_keeps_the_last_user()
+        {
+            var users = new UserContext(Store(User(1, "Operator")));
+            var job = new JobContext(users, new ContainerContext(Store()));
+
+            Assert.False(users.Login(1, "999", true));
+            Assert.False(users.Login(2, "122", true));
+            Assert.Null(users.CurrentUser.Value);
+            Assert.False(users.IsLoggedIn.Value);
+
+            Assert.True(users.Login(1, "121", true));
+            Assert.Equal(PrivelegesLevel.Operator, users.CurrentUser.Value.Level);
+            Assert.True(users.IsLoggedIn.Value);
+
+            users.Logout();
+            Assert.Null(users.CurrentUser.Value);
+            Assert.False(users.IsLoggedIn.Value);
+            Assert.Equal(1, job.LastUser.Id);
+        }
+
+        [Fact]
+        public void Login_counts_grow_and_are_read_back_after_a_restart()
+        {
+            var users = new UserContext(Store(User(1, "Operator"), User(2, "Supervisor")));
+            var seen = new List<int>();
+            users.UserStatesObservable.Subscribe(states => seen.Add(states.Sum(s => s.UserLoginCount)));
+
+            users.Login(2, "122", true);
+            users.Login(1, "121", true);
+            users.Login(1, "121", true);
+            Assert.True(users.Login(2, "122", false));
+            Assert.Equal(1, users.CurrentUser.Value.Id);
+
+            var restarted = new UserContext(Store(User(1, "Operator"), User(2, "Supervisor")));
+            Assert.Equal(new[] { 0, 1, 2, 3 }, seen);
+            Assert.Equal(2, restarted.UserStates.Single(s => s.UserId == 1).UserLoginCount);
+            Assert.Equal(1, restarted.UserStates.Single(s => s.UserId == 2).UserLoginCount);
+        }
+
+        [Fact]
+        public void Only_service_users_and_nobody_work_in_training_mode()
+        {
+            var users = new UserContext(Store(
+                User(1, "Administrator"), User(2, "Supervisor"), User(3, "Operator"), User(4, "Service")));
+
+            Assert.Equal(
+                new[] { false, false, false, true },
+                users.Users.OrderBy(u => u.Id).Select(u => users.GetUserPrivelegesState(u).PerformsTrainingMode));
+            Assert.True(users.Priveleges.Value.PerformsTrainingMode);
+            users.Login(3, "123", true);
+            Assert.False(users.Priveleges.Value.PerformsTrainingMode);
+        }
+
+        [Fact]
+        public void A_reload_replaces_the_users_and_the_containers()
+        {
+            var store = Store(User(1, "Operator"));
+            var users = new UserContext(store);
+            var containers = new ContainerContext(store);
+            var updates = 0;
+            users.OnUserListUpdated.Subscribe(_ => updates++);
+
+            containers.SetCurrentContainer(7);
+            Assert.Equal("J-7", containers.CurrentContainer.Value.JobNumber);
+            Assert.Equal(2, containers.CurrentContainer.Value.ProcessId);
+
+            Store(User(5, "Service"));
+            store.Reload();
+            Assert.Equal(1, updates);
+            Assert.Equal(5, users.Users.Single().Id);
+            Assert.False(users.Login(1, "121", true));
+            Assert.True(users.Login(5, "125", true));
+        }
+    }
+}
