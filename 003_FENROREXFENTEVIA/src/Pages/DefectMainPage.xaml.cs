@@ -1,6 +1,5 @@
 using System.Windows;
 using FENROREX.FENTEVIA.Model.View;
-using FENROREX.FENTEVIA.Resources;
 using FENROREX.Toolkit.Rx;
 using FENROREX.Toolkit.Wpf;
 

@@ -13,7 +13,6 @@ using FantasyNet;
 using FENROREX.FENTEVIA.Domain.UiNavigation;
 using FENROREX.FENTEVIA.Model.DefectDataLayer;
 using FENROREX.FENTEVIA.Model.Domain.Interfaces;
-using FENROREX.FENTEVIA.Model.Exceptions;
 using FENROREX.FENTEVIA.Model.Languages;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.Toolkit.Rx;

@@ -17,7 +17,6 @@ using FENROREX.FENTEVIA.Pages.SearchEngine;
 using FENROREX.Toolkit.Rx;
 using FENROREX.Toolkit.Wpf;
 using FENROREX.Toolkit.Wpf.Localization;
-using FENROREX.Toolkit.Wpf.ViewManaging;
 using Reactive.Bindings;
 
 namespace FENROREX.FENTEVIA.Pages.DefectMainPage

@@ -1,11 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using FENTEVIA.View.Core.UIController;
-using FENROREX.Toolkit.Wpf.Core;
-using FENROREX.Toolkit.Wpf.Core.Controller;
-using FENROREX.Toolkit.Wpf.Core.Controller.Attribute;
-using FENROREX.Toolkit.Wpf.Event;
 
 namespace FENROREX.FENTEVIA.Pages.FixItViewer
 {

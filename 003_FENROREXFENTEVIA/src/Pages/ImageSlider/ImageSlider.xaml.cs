@@ -1,8 +1,3 @@
-using FENTEVIA.View.Core.UIController;
-using FENROREX.Toolkit.Wpf.Core;
-using FENROREX.Toolkit.Wpf.Core.Controller;
-using FENROREX.Toolkit.Wpf.Core.Controller.Attribute;
-using FENROREX.Toolkit.Wpf.Event;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -2,7 +2,6 @@
 
 using System.Windows;
 
-using FENROREX.FENTEVIA.ViewModel.Via;
 using System.Windows.Controls;
 
 #endregion // Using Directives

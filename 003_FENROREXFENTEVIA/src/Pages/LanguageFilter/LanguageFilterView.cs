@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using FantasyNet;
 using FENROREX.FENTEVIA.Model.View;
-using FENROREX.FENTEVIA.Util;
 using FENROREX.Toolkit.Wpf;
 
 namespace FENROREX.FENTEVIA.Pages.LanguageFilter
