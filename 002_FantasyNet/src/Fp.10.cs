@@ -137,7 +137,7 @@ namespace FantasyNet
         /// Only null reference values become None. For value types the check is always false, so
         /// zero and false stay Some.
         /// </summary>
-        public static IOption<T> Some<T>(this T value) => default(T) == null && EqualityComparer<T>.Default.Equals(value, default(T)) ? None<T>() : (IOption<T>) new SomeStruct<T>(value);
+        public static IOption<T> Some<T>(T value) => default(T) == null && EqualityComparer<T>.Default.Equals(value, default(T)) ? None<T>() : (IOption<T>) new SomeStruct<T>(value);
         public static IOption<T> None<T>() => new NoneStruct<T>();
         public static IOption<object> None() => new NoneStruct<object>();
 
