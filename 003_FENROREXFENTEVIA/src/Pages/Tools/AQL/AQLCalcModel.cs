@@ -122,9 +122,11 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
         /// </summary>
         private async void UpdateModel(int levelIdx, int majorIdx, int minorIdx, string lotSizeStr)
         {
-            var token = GetToken();
             try
             {
+                // Inside the try: a quick burst runs GetToken on several threads, and one may
+                // dispose the source another has just made.
+                var token = GetToken();
                 await Task.Delay(250, token);
                 var inspectonLevel = CheckLevelsSource[levelIdx];
                 var majorAQL = GetDouble(NonConfirmableSizeSource[majorIdx]);
