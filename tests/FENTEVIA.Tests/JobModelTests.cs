@@ -2,18 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Linq;
 using FENROREX.FENTEVIA.Environments.Stubs;
 using FENROREX.FENTEVIA.Model.CacheModel;
+using FENROREX.FENTEVIA.Model.Domain.Interfaces;
+using FENROREX.FENTEVIA.Model.Io.WebRequests;
 using FENROREX.FENTEVIA.Model.Job;
 using FENROREX.FENTEVIA.Model.Job.Containers;
 using FENROREX.FENTEVIA.Model.Job.Users;
+using FENROREX.FENTEVIA.Model.Messaging;
+using FENROREX.Toolkit.RestApiInterfaces;
 using Newtonsoft.Json;
 using Xunit;
 
 namespace FENTEVIA.Tests
 {
-    public class JobModelTests : ICacheFolderProvider, IDisposable
+    public class JobModelTests : ICacheFolderProvider, IUserAgentHeaderProvider, IFixItStep, IDisposable
     {
+        public string UserAgent => "FENTEVIA tests";
+        public int FixStepId => 31;
+        public int DefectId => 30;
+        public int Lcid => 1033;
+        public int StepOrder => 0;
+        public string Text => "New solution";
+
         public string CacheFolderPath { get; } = Directory.CreateDirectory(
             Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"))).FullName;
 
@@ -41,8 +53,9 @@ namespace FENTEVIA.Tests
         [Fact]
         public void Login_checks_the_pin_and_logout_keeps_the_last_user()
         {
-            var users = new UserContext(Store(User(1, "Operator")));
-            var job = new JobContext(users, new ContainerContext(Store()));
+            var store = Store(User(1, "Operator"));
+            var users = new UserContext(store);
+            var job = new JobContext(users, new ContainerContext(store));
 
             Assert.False(users.Login(1, "999", true));
             Assert.False(users.Login(2, "122", true));
@@ -111,6 +124,26 @@ namespace FENTEVIA.Tests
             Assert.Equal(5, users.Users.Single().Id);
             Assert.False(users.Login(1, "121", true));
             Assert.True(users.Login(5, "125", true));
+        }
+    
+        [Fact]
+        public void Messages_reach_the_server_with_their_fields_and_fail_when_it_is_stopped()
+        {
+            var server = new ServerFixture();
+            var messenger = new Messenger(new WebApiSystem(server, this));
+
+            var text = messenger.SendMessage(new UserMessage("Blister", 4, 7, 3, true)).Wait();
+            var fixIt = messenger.SendMessage(new FixItMessage(this, 7, 4, 3, false)).Wait();
+            Assert.Equal(
+                new object[] { "Blister", 4, 7, 3, true },
+                new object[] { (string)text["Text"], (int)text["LineId"], (int)text["ContainerId"], (int)text["UserId"], (bool)text["IsTraining"] });
+            Assert.Equal(
+                new object[] { 31, 7, 4, 3, false },
+                new object[] { (int)fixIt["Step"]["FixStepId"], (int)fixIt["ContainerId"], (int)fixIt["LineId"], (int)fixIt["UserId"], (bool)fixIt["IsTraining"] });
+            Assert.Equal((int)text["Id"] + 1, (int)fixIt["Id"]);
+
+            server.Dispose();
+            Assert.ThrowsAny<Exception>(() => messenger.SendMessage(new UserMessage("x", 4, 7, 3, false)).Wait());
         }
     }
 }
