@@ -16,7 +16,6 @@ using FENROREX.FENTEVIA.Model.Domain.Interfaces;
 using FENROREX.FENTEVIA.Model.Job;
 using FENROREX.FENTEVIA.Model.Languages;
 using FENROREX.FENTEVIA.Model.Messaging;
-using FENROREX.FENTEVIA.Model.Messaging.Storage;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.FENTEVIA.Pages.FixItViewer;
 using FENROREX.FENTEVIA.Pages.Messaging;

@@ -12,7 +12,6 @@ using FENROREX.FENTEVIA.Model.Domain.AppDomain;
 using FENROREX.FENTEVIA.Model.Domain.Interfaces;
 using FENROREX.FENTEVIA.Model.Job;
 using FENROREX.FENTEVIA.Model.Messaging;
-using FENROREX.FENTEVIA.Model.Messaging.Storage;
 using FENROREX.FENTEVIA.Model.TopMenuInterfaces;
 using FENROREX.FENTEVIA.Model.View;
 using FENROREX.Toolkit.Rx;
