@@ -1,8 +1,8 @@
 namespace FantasyNet
 {
     /// <summary>
-    /// <see cref="Fp.Some{T}"/> for the callers that write <c>value.Some()</c>. It lives outside Fp
-    /// so that callers importing Fp with <c>using static</c> can still write <c>Some(value)</c>.
+    /// Some as an extension (value.Some()). Fp.Some stays a plain static method, so that files
+    /// importing Fp statically still call Some(value) by its bare name.
     /// </summary>
     public static class SomeExtension
     {
