@@ -1,3 +1,5 @@
+using System;
+
 namespace FENROREX.AppAuthModule.Information
 {
     /// <summary>
@@ -5,6 +7,14 @@ namespace FENROREX.AppAuthModule.Information
     /// </summary>
     public interface ILicenseInfo
     {
+        string PlanName { get; }
+
+        string LicenseKey { get; }
+
+        DateTime CreatedDate { get; }
+
+        DateTime NextPayment { get; }
+
         INotification Notification { get; }
     }
 }

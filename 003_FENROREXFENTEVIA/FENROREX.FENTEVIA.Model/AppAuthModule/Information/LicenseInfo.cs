@@ -11,8 +11,20 @@ namespace FENROREX.AppAuthModule.Information
     {
         public LicenseInfo(ILicenseData data)
         {
+            PlanName = data.PlanInfo.PlanName;
+            LicenseKey = data.LicenseKey;
+            CreatedDate = data.CreatedDate;
+            NextPayment = data.NextPayment;
             Notification = new EngineNotification(data.Notification);
         }
+
+        public string PlanName { get; }
+
+        public string LicenseKey { get; }
+
+        public DateTime CreatedDate { get; }
+
+        public DateTime NextPayment { get; }
 
         public INotification Notification { get; }
 
