@@ -31,6 +31,7 @@ using FENROREX.FENTEVIA.Pages.FixItViewer;
 using FENROREX.FENTEVIA.Pages.ImageSlider;
 using FENROREX.FENTEVIA.Pages.Job;
 using FENROREX.FENTEVIA.Pages.LanguageFilter;
+using FENROREX.FENTEVIA.Pages.License;
 using FENROREX.FENTEVIA.Pages.Messaging;
 using FENROREX.FENTEVIA.Pages.SearchEngine;
 using FENROREX.FENTEVIA.Pages.SopMessageViewer;
@@ -121,7 +122,8 @@ namespace FENROREX.FENTEVIA.Model
                     c.Export<ImageSliderViewModel>().As<IViewModel>().Lifestyle.Singleton();
                     c.Export<DefectSopMessageViewModel>().As<IViewModel>().Lifestyle.Singleton();
                     c.Export<AQLCalcModel>().As<IViewModel>().Lifestyle.Singleton();
-                    // TODO (issue 12): the job-change view model and the licence panel view model go here.
+                    c.Export<JobChangeViewModel>().As<IViewModel>().Lifestyle.Singleton();
+                    c.Export<LicenseInfoViewModel>().As<IViewModel>().Lifestyle.Singleton();
                     c.Export<SearchEngineModelFactory>().As<IViewModelFactory>().Lifestyle.Singleton();
 
                     // The views: the top-menu entries (Key, Order, two-step modal page key) and the
