@@ -30,7 +30,6 @@ namespace FENROREX.FENTEVIA.Pages.Job
             SelectUser = ReactiveCommand.Create<int>(ExecuteSelectUser);
             TryLogin = ReactiveCommand.Create<PasswordBox>(ExecuteTryLoginCommand);
             SelectContainer = ReactiveCommand.Create<int>(ExecuteSelectContainer);
-            ResetError = ReactiveCommand.Create(ExecuteResetError);
         }
 
         public static readonly DependencyProperty AdministratorsProperty =
@@ -100,7 +99,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
         public bool IsInErrorState
         {
             get => (bool)GetValue(IsInErrorStateProperty);
-            set => SetValue(IsInErrorStateProperty, value);
+            private set => SetValue(IsInErrorStateProperty, value);
         }
 
         public JobChangeViewState State
@@ -135,8 +134,6 @@ namespace FENROREX.FENTEVIA.Pages.Job
             get => (CatalogueContainer[])GetValue(NNPBContainersProperty);
             private set => SetValue(NNPBContainersProperty, value);
         }
-
-        public ICommand ResetError { get; }
 
         public ICommand SelectUser { get; }
 
@@ -181,11 +178,6 @@ namespace FENROREX.FENTEVIA.Pages.Job
                                     user.Level == PrivelegesLevel.Supervisor)
                     .OrderBy(user => user.Name)
                     .ToArray();
-        }
-
-        private void ExecuteResetError()
-        {
-            IsInErrorState = false;
         }
 
         private void ExecuteSelectUser(int userId)
