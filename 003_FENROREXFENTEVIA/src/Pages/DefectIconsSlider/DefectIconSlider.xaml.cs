@@ -51,6 +51,14 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
                 .Match(BindToSnapPanel, null);
         }
 
+        /// <summary>
+        /// A part click has just set the view model's OpenThisPageParameter; this opens that page.
+        /// </summary>
+        private void OpenSelectedParts(object sender, RoutedEventArgs e)
+        {
+            CommandContext.OpenPageWithParameter.Execute(((DefectIconSliderViewModel) DataContext).OpenThisPageParameter);
+        }
+
 
         /// <summary>
         /// These bindings are one-way, so the page only mirrors the panel; setting CurrentIndex
