@@ -27,6 +27,14 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         {
         }
 
+        /// <summary>
+        /// A part click has just set the view model's DefectIconSliderParameters; this opens the tiles.
+        /// </summary>
+        private void OpenSelectedParts(object sender, RoutedEventArgs e)
+        {
+            CommandContext.OpenPageWithParameter.Execute(((DefectMainPageViewModel) DataContext).DefectIconSliderParameters);
+        }
+
         private async void ShowPopup(object sender, RoutedEventArgs routedEventArgs)
         {
             // The hint opens only when the fix-it guide is unavailable, or when the DataContext is

@@ -37,6 +37,9 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         public static readonly DependencyProperty FixItPageParameterProperty = DependencyProperty.Register(
             $@"{nameof(FixItPageParameter)}", typeof(IViewModelParameter<(int defectId, int lcid)>), typeof(DefectMainPageViewModel), new PropertyMetadata(default(IViewModelParameter<(int defectId, int lcid)>)));
 
+        public static readonly DependencyProperty SopPageParameterProperty = DependencyProperty.Register(
+            $@"{nameof(SopPageParameter)}", typeof(IViewModelParameter<(DefectClassificationName, int)>), typeof(DefectMainPageViewModel), new PropertyMetadata(null));
+
         public static readonly DependencyProperty LangFilterViewProperty = DependencyProperty.Register(
             $@"{nameof(LangFilterView)}", typeof(ILanguageFilterModel), typeof(DefectMainPageViewModel), new PropertyMetadata(default(ILanguageFilterModel)));
 
@@ -139,6 +142,13 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         {
             get => (IViewModelParameter<(int defectId, int lcid)>) GetValue(FixItPageParameterProperty);
             set => SetValue(FixItPageParameterProperty, value);
+        }
+
+        /// <summary>The SOP page of the shown defect's classification, in its language.</summary>
+        public IViewModelParameter<(DefectClassificationName, int)> SopPageParameter
+        {
+            get => (IViewModelParameter<(DefectClassificationName, int)>) GetValue(SopPageParameterProperty);
+            set => SetValue(SopPageParameterProperty, value);
         }
 
         public bool IsBound => true;
@@ -250,6 +260,8 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
                     // language being shown.
                     FixItPageParameter = new OpenPageParameters<(int defectId, int lcid)>
                         {Parameter = (translated.Id, translated.Lcid), ViewUriKey = "FENTEVIA.Keys.FixItViewPage"};
+                    SopPageParameter = new OpenPageParameters<(DefectClassificationName, int)>
+                        {Parameter = ((DefectClassificationName) translated.Classification, translated.Lcid), ViewUriKey = "FENTEVIA.Keys.SopMessagePage"};
 
                     (LangFilterView as IDisposable)?.Dispose();
                     LangFilterView = new LangFilterView(
