@@ -29,7 +29,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
 		  // select the password field
 		  PasswordField.Focus();
 		  // if content exists, select it
-		  if (PasswordField.SecurePassword.Length > 0)
+		  if (PasswordField.Text.Length > 0)
 		  {
 		    // Selected text is replaced by the next keystroke.
 		    PasswordField.SelectAll();
