@@ -135,7 +135,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
         public int Lcid { get; set; }
 
         /// <summary>
-        /// view.PartIds is not filtered here, so every id must already be in 1 to 6.
+        /// Renames every live view's parts as Convert names them: ids outside 1 to 6 dropped.
         /// </summary>
         public void OnLocalizationUpdated(int lcid)
         {
