@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FENROREX.FENTEVIA.Model.Domain.Interfaces;
 
 namespace FENROREX.FENTEVIA.Model.CacheModel
 {
@@ -81,7 +82,7 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
     }
 
     /// <summary>StepOrder 0 is the new-solution step.</summary>
-    public class CatalogueFixItStep
+    public class CatalogueFixItStep : IFixItStep
     {
         public int FixStepId { get; set; }
         public int DefectId { get; set; }

@@ -53,8 +53,7 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
             return _steps.GetOrAdd((defectId, lcid), _ => new FollowingReactiveCollection<IFixItStep>(
                 _store.Catalogue.Select(c => c.FixItSteps
                     .Where(s => s.DefectId == defectId && s.Lcid == lcid)
-                    .OrderBy(s => s.StepOrder)
-                    .Select(s => (IFixItStep)new FixItStep(s)))));
+                    .OrderBy(s => s.StepOrder))));
         }
 
         public IOption<string> GetIconFile(int processId, int defectUniId, int[] partIds)

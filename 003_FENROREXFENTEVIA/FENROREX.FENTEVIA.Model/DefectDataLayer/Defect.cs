@@ -55,20 +55,4 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
             return record == null ? null : In(record, lcid);
         }
     }
-
-    internal class FixItStep : IFixItStep
-    {
-        private readonly CatalogueFixItStep _step;
-
-        public FixItStep(CatalogueFixItStep step)
-        {
-            _step = step;
-        }
-
-        public int FixStepId => _step.FixStepId;
-        public int DefectId => _step.DefectId;
-        public int Lcid => _step.Lcid;
-        public int StepOrder => _step.StepOrder;
-        public string Text => _step.Text;
-    }
 }
