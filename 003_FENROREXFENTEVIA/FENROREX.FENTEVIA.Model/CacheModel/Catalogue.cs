@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FENROREX.FENTEVIA.Model.Domain.Interfaces;
+using FENROREX.Toolkit.Wpf.Localization;
 
 namespace FENROREX.FENTEVIA.Model.CacheModel
 {
@@ -22,7 +23,7 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         public List<CatalogueContainer> Containers { get; set; } = new List<CatalogueContainer>();
     }
 
-    public class CatalogueLanguage
+    public class CatalogueLanguage : ILanguageData
     {
         public int Lcid { get; set; }
         public string Name { get; set; }

@@ -22,7 +22,7 @@ namespace FENROREX.FENTEVIA.Model.Languages
         {
             store.Catalogue.Subscribe(catalogue =>
             {
-                var languages = catalogue.Languages.Select(l => new LanguageData(l)).ToList();
+                var languages = catalogue.Languages;
                 _default = languages.FirstOrDefault(l => l.IsDefault) ?? languages.FirstOrDefault();
                 _languages.Value = languages;
                 SetCurrentContentLanguage(_current.Value?.Lcid ?? -1);
@@ -38,22 +38,6 @@ namespace FENROREX.FENTEVIA.Model.Languages
         public void SetCurrentContentLanguage(int lcid)
         {
             _current.Value = _languages.Value.FirstOrDefault(l => l.Lcid == lcid) ?? _default;
-        }
-
-        private class LanguageData : ILanguageData
-        {
-            private readonly CatalogueLanguage _language;
-
-            public LanguageData(CatalogueLanguage language)
-            {
-                _language = language;
-            }
-
-            public int Lcid => _language.Lcid;
-            public string Name => _language.Name;
-            public string ShortName => _language.ShortName;
-            public bool IsRightToLeftOriented => _language.IsRightToLeftOriented;
-            public bool IsDefault => _language.IsDefault;
         }
     }
 }
