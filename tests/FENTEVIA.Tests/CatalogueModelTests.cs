@@ -157,17 +157,16 @@ namespace FENTEVIA.Tests
         }
 
         [Fact]
-        public void CurrentContentLanguageChangesAndOutlivesAReload()
+        public void CurrentContentLanguageIsTheDefaultOrTheFirstAfterEachReload()
         {
             var languages = new ContentLanguageProvider(_store);
             Assert.Equal(He, languages.CurrentContentLanguage.Value.Lcid);
 
-            languages.SetCurrentContentLanguage(En);
-            Write(MakeCatalogue());
+            var catalogue = MakeCatalogue();
+            catalogue.Languages[1].IsDefault = false;
+            Write(catalogue);
             Assert.Equal(En, languages.CurrentContentLanguage.Value.Lcid);
-
-            languages.SetCurrentContentLanguage(-1);
-            Assert.Equal(He, languages.CurrentContentLanguage.Value.Lcid);
+            Assert.Same(languages.CurrentContentLanguage.Value, languages.GetDefaultLanguage());
         }
 
         [Fact]

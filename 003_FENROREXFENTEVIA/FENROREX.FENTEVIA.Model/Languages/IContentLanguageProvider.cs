@@ -11,12 +11,10 @@ namespace FENROREX.FENTEVIA.Model.Languages
     {
         IReadOnlyReactiveProperty<IEnumerable<ILanguageData>> ContentLanguages { get; }
 
+        /// <summary>The default language, again after every reload.</summary>
         IReadOnlyReactiveProperty<ILanguageData> CurrentContentLanguage { get; }
 
         /// <summary>The catalogue's default language, or its first; null while it has none.</summary>
         ILanguageData GetDefaultLanguage();
-
-        /// <summary>Makes the language current; an lcid not among the content languages gives the default.</summary>
-        void SetCurrentContentLanguage(int lcid);
     }
 }
