@@ -56,8 +56,6 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         /// <summary>Image file name of the animation, or null.</summary>
         public string Animation { get; set; }
         public List<CatalogueDefectText> Texts { get; set; } = new List<CatalogueDefectText>();
-        /// <summary>How often the line meets the defect (top defects).</summary>
-        public int Rating { get; set; }
     }
 
     public class CatalogueImage

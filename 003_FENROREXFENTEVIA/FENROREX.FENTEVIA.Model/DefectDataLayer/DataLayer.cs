@@ -13,7 +13,7 @@ using FENROREX.Toolkit.Rx;
 namespace FENROREX.FENTEVIA.Model.DefectDataLayer
 {
     /// <summary>
-    /// Reads defects, fix-it steps, image files and ratings from the catalogue of the store.
+    /// Reads defects, fix-it steps and image files from the catalogue of the store.
     /// </summary>
     public class DataLayer : IDataLayer, IDefectImageFiles, IDefectRatingProvider
     {
@@ -68,11 +68,6 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
             return GetImages(defectUniId, processId, partIds)
                 .Select(i => _store.GetPath(Path.Combine("images", i.Name)))
                 .ToList();
-        }
-
-        public int GetRating(int defectId)
-        {
-            return _store.Catalogue.Value.Defects.FirstOrDefault(d => d.Id == defectId)?.Rating ?? 0;
         }
 
         private IEnumerable<CatalogueImage> GetImages(int defectUniId, int processId, int[] partIds)

@@ -1,10 +1,9 @@
 namespace FENROREX.FENTEVIA.Model.DefectDataLayer.Defects
 {
     /// <summary>
-    /// How often the line meets a defect, shown where the plan's top-defects feature is on.
+    /// How often the line meets a defect; the search page takes it but reads no member of it.
     /// </summary>
     public interface IDefectRatingProvider
     {
-        int GetRating(int defectId);
     }
 }
