@@ -25,7 +25,6 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
         public int ProcessId => _record.ProcessId;
         public IEnumerable<int> PartIds => _record.PartIds;
         public int Classification => _record.Classification;
-        public string Category => _text.Category;
         public string Name => _text.Name;
         public string Description => _text.Description;
         public string Detection => _text.Detection;

@@ -21,8 +21,6 @@ namespace FENROREX.FENTEVIA.Model.Domain.Interfaces
         /// <summary>0 Undefined, 1 Critical, 2 Major, 3 Minor.</summary>
         int Classification { get; }
 
-        string Category { get; }
-
         string Name { get; }
 
         string Description { get; }
