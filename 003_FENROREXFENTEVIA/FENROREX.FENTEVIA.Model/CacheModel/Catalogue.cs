@@ -90,7 +90,7 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         public string Text { get; set; }
     }
 
-    public class CatalogueSopMessage
+    public class CatalogueSopMessage : ISopMessage
     {
         public int Classification { get; set; }
         public int Lcid { get; set; }

@@ -22,18 +22,7 @@ namespace FENROREX.FENTEVIA.Model.Sop
         {
             return _store.Catalogue
                 .Select(c => c.SopMessages.FirstOrDefault(m => m.Classification == classification && m.Lcid == lcid))
-                .Where(m => m != null)
-                .Select(m => (ISopMessage)new SopMessage(m.MessageText));
-        }
-
-        private class SopMessage : ISopMessage
-        {
-            public SopMessage(string messageText)
-            {
-                MessageText = messageText;
-            }
-
-            public string MessageText { get; }
+                .Where(m => m != null);
         }
     }
 }
