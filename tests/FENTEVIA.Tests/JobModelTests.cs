@@ -47,13 +47,13 @@ namespace FENTEVIA.Tests
             return store;
         }
 
-        private static CatalogueUser User(int id, string level) =>
+        private static CatalogueUser User(int id, PrivelegesLevel level) =>
             new CatalogueUser { Id = id, Name = "U" + id, Level = level, Pin = "12" + id };
 
         [Fact]
         public void Login_checks_the_pin_and_logout_keeps_the_last_user()
         {
-            var store = Store(User(1, "Operator"));
+            var store = Store(User(1, PrivelegesLevel.Operator));
             var users = new UserContext(store);
             var job = new JobContext(users, new ContainerContext(store));
 
@@ -75,7 +75,7 @@ namespace FENTEVIA.Tests
         [Fact]
         public void Login_counts_grow_and_are_read_back_after_a_restart()
         {
-            var users = new UserContext(Store(User(1, "Operator"), User(2, "Supervisor")));
+            var users = new UserContext(Store(User(1, PrivelegesLevel.Operator), User(2, PrivelegesLevel.Supervisor)));
             var seen = new List<int>();
             users.UserStatesObservable.Subscribe(states => seen.Add(states.Sum(s => s.UserLoginCount)));
 
@@ -85,7 +85,7 @@ namespace FENTEVIA.Tests
             Assert.True(users.Login(2, "122", false));
             Assert.Equal(1, users.CurrentUser.Value.Id);
 
-            var restarted = new UserContext(Store(User(1, "Operator"), User(2, "Supervisor")));
+            var restarted = new UserContext(Store(User(1, PrivelegesLevel.Operator), User(2, PrivelegesLevel.Supervisor)));
             Assert.Equal(new[] { 0, 1, 2, 3 }, seen);
             Assert.Equal(2, restarted.UserStates.Single(s => s.UserId == 1).UserLoginCount);
             Assert.Equal(1, restarted.UserStates.Single(s => s.UserId == 2).UserLoginCount);
@@ -95,7 +95,7 @@ namespace FENTEVIA.Tests
         public void Only_service_users_and_nobody_work_in_training_mode()
         {
             var users = new UserContext(Store(
-                User(1, "Administrator"), User(2, "Supervisor"), User(3, "Operator"), User(4, "Service")));
+                User(1, PrivelegesLevel.Administrator), User(2, PrivelegesLevel.Supervisor), User(3, PrivelegesLevel.Operator), User(4, PrivelegesLevel.Service)));
 
             Assert.Equal(
                 new[] { false, false, false, true },
@@ -108,7 +108,7 @@ namespace FENTEVIA.Tests
         [Fact]
         public void A_reload_replaces_the_users_and_the_containers()
         {
-            var store = Store(User(1, "Operator"));
+            var store = Store(User(1, PrivelegesLevel.Operator));
             var users = new UserContext(store);
             var containers = new ContainerContext(store);
             var updates = 0;
@@ -118,7 +118,7 @@ namespace FENTEVIA.Tests
             Assert.Equal("J-7", containers.CurrentContainer.Value.JobNumber);
             Assert.Equal(2, containers.CurrentContainer.Value.ProcessId);
 
-            Store(User(5, "Service"));
+            Store(User(5, PrivelegesLevel.Service));
             store.Reload();
             Assert.Equal(1, updates);
             Assert.Equal(5, users.Users.Single().Id);

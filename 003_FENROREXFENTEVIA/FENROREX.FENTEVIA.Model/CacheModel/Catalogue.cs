@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FENROREX.FENTEVIA.Model.Domain.Interfaces;
+using FENROREX.FENTEVIA.Model.Job.Users;
 using FENROREX.Toolkit.Wpf.Localization;
 
 namespace FENROREX.FENTEVIA.Model.CacheModel
@@ -97,12 +98,12 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         public string MessageText { get; set; }
     }
 
-    /// <summary>Level is a PrivelegesLevel name (Administrator, Supervisor, Operator, Service).</summary>
-    public class CatalogueUser
+    /// <summary>Level comes as a PrivelegesLevel name (Administrator, Supervisor, Operator, Service).</summary>
+    public class CatalogueUser : IUser
     {
         public int Id { get; set; }
         public string Name { get; set; }
-        public string Level { get; set; }
+        public PrivelegesLevel Level { get; set; }
         public string Pin { get; set; }
     }
 

@@ -24,22 +24,12 @@ namespace FENROREX.FENTEVIA.Model.Job.Users
         private static readonly IUserPriveleges Production = new UserPriveleges(false);
 
         private readonly CatalogueStore _store;
-        private readonly IReadOnlyReactiveProperty<IUser[]> _users;
         private readonly ReactivePropertySlim<IUser> _currentUser = new ReactivePropertySlim<IUser>();
         private readonly ReactivePropertySlim<UserState[]> _states;
 
         public UserContext(CatalogueStore store)
         {
             _store = store;
-            _users = store.Catalogue
-                .Select(catalogue => catalogue.Users
-                    .Select(user => (IUser)new User(
-                        user.Id,
-                        user.Name,
-                        (PrivelegesLevel)Enum.Parse(typeof(PrivelegesLevel), user.Level)))
-                    .ToArray())
-                .ToReadOnlyReactivePropertySlim();
-
             var statesPath = store.GetPath(StatesFileName);
             _states = new ReactivePropertySlim<UserState[]>(File.Exists(statesPath)
                 ? JsonConvert.DeserializeObject<UserState[]>(File.ReadAllText(statesPath))
@@ -47,10 +37,10 @@ namespace FENROREX.FENTEVIA.Model.Job.Users
 
             IsLoggedIn = _currentUser.Select(user => user != null).ToReadOnlyReactivePropertySlim();
             Priveleges = _currentUser.Select(GetUserPrivelegesState).ToReadOnlyReactivePropertySlim();
-            OnUserListUpdated = _users.Skip(1).Select(_ => Unit.Default);
+            OnUserListUpdated = store.Catalogue.Skip(1).Select(_ => Unit.Default);
         }
 
-        public IEnumerable<IUser> Users => _users.Value;
+        public IEnumerable<IUser> Users => _store.Catalogue.Value.Users;
 
         public IReadOnlyReactiveProperty<IUser> CurrentUser => _currentUser;
 
@@ -75,7 +65,7 @@ namespace FENROREX.FENTEVIA.Model.Job.Users
 
             if (setAsCurrent)
             {
-                _currentUser.Value = _users.Value.First(u => u.Id == userId);
+                _currentUser.Value = user;
                 CountLogin(userId);
             }
 
