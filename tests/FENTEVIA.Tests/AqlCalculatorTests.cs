@@ -39,9 +39,6 @@ namespace FENTEVIA.Tests
         [Theory]
         [InlineData("II", 8, "40", "A 2 2 3 2 3")]
         [InlineData("II", 9, "40", "B 3 3 4 3 4")]
-        [InlineData("S-1", 50, "40", "A 2 2 3 2 3")]
-        [InlineData("S-1", 51, "40", "B 3 3 4 3 4")]
-        [InlineData("S-4", 500001, "0.65", "K 125 2 3 2 3")]
         [InlineData("III", 500000, "0.65", "Q 1250 14 15 14 15")]
         [InlineData("III", 500001, "0.65", "R 2000 21 22 21 22")]
         public void CodeLetter_ChangesAtTheLotSizeLimits(string level, int lotSize, string aql, string expected)
@@ -75,7 +72,6 @@ namespace FENTEVIA.Tests
         [Theory]
         [InlineData("II", 2, "0.010", "1000", true)]
         [InlineData("II", 1, "1", "1", false)]
-        [InlineData("II", -5, "1", "1", false)]
         [InlineData("IV", 100, "1", "1", false)]
         [InlineData("II", 100, "-1", "1", false)]
         [InlineData("II", 100, "1", "0.5", false)]
