@@ -106,7 +106,7 @@ namespace FENTEVIA.Tests
         }
 
         [Fact]
-        public void A_reload_replaces_the_users_and_the_containers()
+        public void The_current_container_is_set_by_id_and_a_reload_replaces_the_users()
         {
             var store = Store(User(1, PrivelegesLevel.Operator));
             var users = new UserContext(store);
@@ -125,7 +125,7 @@ namespace FENTEVIA.Tests
             Assert.False(users.Login(1, "121", true));
             Assert.True(users.Login(5, "125", true));
         }
-    
+
         [Fact]
         public void Messages_reach_the_server_with_their_fields_and_fail_when_it_is_stopped()
         {
