@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using FENROREX.FENTEVIA.Model.Domain.Interfaces;
+using FENROREX.FENTEVIA.Model.Job.Users;
+using FENROREX.Toolkit.Wpf.Localization;
 
 namespace FENROREX.FENTEVIA.Model.CacheModel
 {
@@ -21,7 +24,7 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         public List<CatalogueContainer> Containers { get; set; } = new List<CatalogueContainer>();
     }
 
-    public class CatalogueLanguage
+    public class CatalogueLanguage : ILanguageData
     {
         public int Lcid { get; set; }
         public string Name { get; set; }
@@ -54,8 +57,6 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         /// <summary>Image file name of the animation, or null.</summary>
         public string Animation { get; set; }
         public List<CatalogueDefectText> Texts { get; set; } = new List<CatalogueDefectText>();
-        /// <summary>How often the line meets the defect (top defects).</summary>
-        public int Rating { get; set; }
     }
 
     public class CatalogueImage
@@ -81,7 +82,7 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
     }
 
     /// <summary>StepOrder 0 is the new-solution step.</summary>
-    public class CatalogueFixItStep
+    public class CatalogueFixItStep : IFixItStep
     {
         public int FixStepId { get; set; }
         public int DefectId { get; set; }
@@ -90,19 +91,19 @@ namespace FENROREX.FENTEVIA.Model.CacheModel
         public string Text { get; set; }
     }
 
-    public class CatalogueSopMessage
+    public class CatalogueSopMessage : ISopMessage
     {
         public int Classification { get; set; }
         public int Lcid { get; set; }
         public string MessageText { get; set; }
     }
 
-    /// <summary>Level is a PrivelegesLevel name (Administrator, Supervisor, Operator, Service).</summary>
-    public class CatalogueUser
+    /// <summary>Level comes as a PrivelegesLevel name (Administrator, Supervisor, Operator, Service).</summary>
+    public class CatalogueUser : IUser
     {
         public int Id { get; set; }
         public string Name { get; set; }
-        public string Level { get; set; }
+        public PrivelegesLevel Level { get; set; }
         public string Pin { get; set; }
     }
 

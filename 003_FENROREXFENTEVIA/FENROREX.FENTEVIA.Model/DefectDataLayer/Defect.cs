@@ -25,7 +25,6 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
         public int ProcessId => _record.ProcessId;
         public IEnumerable<int> PartIds => _record.PartIds;
         public int Classification => _record.Classification;
-        public string Category => _text.Category;
         public string Name => _text.Name;
         public string Description => _text.Description;
         public string Detection => _text.Detection;
@@ -54,21 +53,5 @@ namespace FENROREX.FENTEVIA.Model.DefectDataLayer
             var record = catalogue.Defects.FirstOrDefault(d => d.Id == id);
             return record == null ? null : In(record, lcid);
         }
-    }
-
-    internal class FixItStep : IFixItStep
-    {
-        private readonly CatalogueFixItStep _step;
-
-        public FixItStep(CatalogueFixItStep step)
-        {
-            _step = step;
-        }
-
-        public int FixStepId => _step.FixStepId;
-        public int DefectId => _step.DefectId;
-        public int Lcid => _step.Lcid;
-        public int StepOrder => _step.StepOrder;
-        public string Text => _step.Text;
     }
 }
