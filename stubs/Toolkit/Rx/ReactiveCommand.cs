@@ -2,7 +2,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -21,7 +20,7 @@ namespace FENROREX.Toolkit.Rx
 
         /// <summary>
         /// XAML hands strings and boxed values: a T is used as it is, null gives default(T),
-        /// a string "1,2" gives an array, anything else goes through T's type converter.
+        /// anything else goes through T's type converter (e.g. "Single" to an enum).
         /// </summary>
         private static T Convert<T>(object parameter)
         {
@@ -35,25 +34,8 @@ namespace FENROREX.Toolkit.Rx
                 return default(T);
             }
 
-            return (T)ConvertTo(typeof(T), parameter);
-        }
-
-        private static object ConvertTo(Type type, object parameter)
-        {
             var text = System.Convert.ToString(parameter, CultureInfo.InvariantCulture);
-            if (type.IsArray)
-            {
-                var parts = text.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                var array = Array.CreateInstance(type.GetElementType(), parts.Length);
-                for (var i = 0; i < parts.Length; i++)
-                {
-                    array.SetValue(ConvertTo(type.GetElementType(), parts[i].Trim()), i);
-                }
-
-                return array;
-            }
-
-            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
         }
 
         private sealed class ActionCommand : ICommand
