@@ -12,17 +12,9 @@ namespace FENROREX.Toolkit.Wpf.Controls
     /// </summary>
     public class AccordionPanel : Panel
     {
-        public static readonly DependencyProperty ExpandedIndexProperty = DependencyProperty.Register(
-            nameof(ExpandedIndex), typeof(int), typeof(AccordionPanel),
-            new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.AffectsMeasure));
+        private const double CollapsedHeight = 32;
 
-        public int ExpandedIndex
-        {
-            get => (int)GetValue(ExpandedIndexProperty);
-            set => SetValue(ExpandedIndexProperty, value);
-        }
-
-        public double CollapsedHeight { get; set; } = 32;
+        private int _expandedIndex;
 
         private double CollapsedTotal => CollapsedHeight * Math.Max(0, InternalChildren.Count - 1);
 
@@ -32,11 +24,11 @@ namespace FENROREX.Toolkit.Wpf.Controls
             for (var i = 0; i < InternalChildren.Count; i++)
             {
                 var child = InternalChildren[i];
-                child.Measure(i == ExpandedIndex
+                child.Measure(i == _expandedIndex
                     ? new Size(availableSize.Width, Math.Max(0, availableSize.Height - CollapsedTotal))
                     : new Size(availableSize.Width, CollapsedHeight));
                 size.Width = Math.Max(size.Width, child.DesiredSize.Width);
-                if (i == ExpandedIndex)
+                if (i == _expandedIndex)
                 {
                     size.Height += child.DesiredSize.Height;
                 }
@@ -50,7 +42,7 @@ namespace FENROREX.Toolkit.Wpf.Controls
             var top = 0.0;
             for (var i = 0; i < InternalChildren.Count; i++)
             {
-                var height = i == ExpandedIndex ? Math.Max(0, finalSize.Height - CollapsedTotal) : CollapsedHeight;
+                var height = i == _expandedIndex ? Math.Max(0, finalSize.Height - CollapsedTotal) : CollapsedHeight;
                 InternalChildren[i].Arrange(new Rect(0, top, finalSize.Width, height));
                 top += height;
             }
@@ -65,7 +57,8 @@ namespace FENROREX.Toolkit.Wpf.Controls
             {
                 if (InternalChildren[i].IsMouseOver)
                 {
-                    ExpandedIndex = i;
+                    _expandedIndex = i;
+                    InvalidateMeasure();
                 }
             }
         }
