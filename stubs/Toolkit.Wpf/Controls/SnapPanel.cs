@@ -39,7 +39,7 @@ namespace FENROREX.Toolkit.Wpf.Controls
         }
 
         /// <summary>Raised when the current page or the number of pages changes.</summary>
-        public event EventHandler StateChanged;
+        internal event EventHandler StateChanged;
 
         public int CurrentIndex
         {
@@ -60,7 +60,7 @@ namespace FENROREX.Toolkit.Wpf.Controls
 
         public ICommand ElementAtIndex { get; }
 
-        public int Count => InternalChildren.Count;
+        internal int Count => InternalChildren.Count;
 
         /// <summary>Shows the page at the index, kept within the pages there are.</summary>
         public void SetElementAtIndex(int index)
