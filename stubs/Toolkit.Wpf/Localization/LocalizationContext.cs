@@ -18,7 +18,7 @@ namespace FENROREX.Toolkit.Wpf.Localization
     /// </summary>
     public class LocalizationContext : ILocalizationContext
     {
-        public const string FileName = "UiStrings.xml";
+        private const string FileName = "UiStrings.xml";
 
         private readonly Dictionary<string, string> _strings;
         private readonly ResourceDictionary _resources = new ResourceDictionary();
@@ -50,17 +50,12 @@ namespace FENROREX.Toolkit.Wpf.Localization
 
         public string GetLocalizedString(string key) => _strings.TryGetValue(key, out var text) ? text : string.Empty;
 
-        /// <summary>Gives the element the strings as resources and localizes the localized objects among its resources.</summary>
+        /// <summary>Gives the element the strings as resources.</summary>
         public void Register(FrameworkElement element)
         {
             if (!element.Resources.MergedDictionaries.Contains(_resources))
             {
                 element.Resources.MergedDictionaries.Add(_resources);
-            }
-
-            foreach (var localizedObject in element.Resources.Values.OfType<ILocalizedObject>())
-            {
-                Register(localizedObject);
             }
         }
 
