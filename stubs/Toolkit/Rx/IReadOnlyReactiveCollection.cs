@@ -15,16 +15,16 @@ namespace FENROREX.Toolkit.Rx
     }
 
     /// <summary>
-    /// Holds the latest item list of a source; each new list replaces the items and raises a Reset.
+    /// Holds the latest item list of a source, as long as the source lives; each new list
+    /// replaces the items and raises a Reset.
     /// </summary>
-    public sealed class FollowingReactiveCollection<T> : IReadOnlyReactiveCollection<T>, IDisposable
+    public sealed class FollowingReactiveCollection<T> : IReadOnlyReactiveCollection<T>
     {
-        private readonly IDisposable _subscription;
         private IReadOnlyList<T> _items = new T[0];
 
         public FollowingReactiveCollection(IObservable<IEnumerable<T>> source)
         {
-            _subscription = source.Subscribe(items =>
+            source.Subscribe(items =>
             {
                 _items = items.ToList();
                 CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
@@ -40,8 +40,6 @@ namespace FENROREX.Toolkit.Rx
         public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public void Dispose() => _subscription.Dispose();
     }
 
     public static class ReactiveCollectionExtensions
