@@ -10,9 +10,9 @@
  *   Windows, 64-bit:  x86_64-w64-mingw32-gcc -shared -O2 -o app_auth_x64.dll app_auth.c
  *   Windows, 32-bit:  i686-w64-mingw32-gcc -shared -O2 -static-libgcc -o app_auth_x32.dll app_auth.c
  *
- * Who frees what: the strings C# hands in stay C#'s; the engine keeps copies of those it
- * reads later (app string id, API path key). The builder handle is freed by the builder's
- * dispose, the service and crypt handles by their own dispose. Out strings are static (no dispose callback) except the API URL, which its
+ * Who frees what: the strings C# hands in stay C#'s; the engine keeps copies. The builder
+ * handle is freed by the builder's dispose, the service and crypt handles by their own
+ * dispose. Out strings are static (no dispose callback) except the API URL, which its
  * dispose callback frees; crypt output buffers are freed by the buffer's dispose callback.
  * Calls are reported through the log callback (level 2), except the crypt table's: C#
  * keeps the log delegate alive only with the builder and the service.
@@ -146,12 +146,13 @@ typedef struct
     LogCallback log; /* set by C# before the call; left as it arrives */
 } ServiceBuilderInterface;
 
-/* What the service reads of the builder's settings (the others are only reported); spawn
- * hands it on to the service. */
+/* What the builder's setters give; spawn hands it on to the service. */
 typedef struct
 {
     uint32_t app_id;
-    char *app_str_id, *api_path_key;
+    char *app_str_id, *cache_folder, *api_path_key, *billing_path_key, *app_version,
+        *user_agent, *computer_id, *computer_name;
+    int server_checks_off, app_auth_off;
     LogCallback log;
 } Settings;
 
@@ -187,7 +188,13 @@ static const char *shown(const char *value)
 static void free_settings(Settings *s)
 {
     free(s->app_str_id);
+    free(s->cache_folder);
     free(s->api_path_key);
+    free(s->billing_path_key);
+    free(s->app_version);
+    free(s->user_agent);
+    free(s->computer_id);
+    free(s->computer_name);
     free(s);
 }
 
@@ -343,7 +350,10 @@ static void set_app_id(void *b, uint32_t app_id, const char *app_str_id)
 
 static void set_cache_folder(void *b, const char *path)
 {
-    report(((Settings *)b)->log, "set_cache_folder: %s", shown(path));
+    Settings *s = b;
+
+    keep(&s->cache_folder, path);
+    report(s->log, "set_cache_folder: %s", shown(path));
 }
 
 static void set_api_path_keys(void *b, const char *api_path_key, const char *billing_path_key)
@@ -351,33 +361,49 @@ static void set_api_path_keys(void *b, const char *api_path_key, const char *bil
     Settings *s = b;
 
     keep(&s->api_path_key, api_path_key);
+    keep(&s->billing_path_key, billing_path_key);
     report(s->log, "set_api_path_keys: %s %s", shown(api_path_key), shown(billing_path_key));
 }
 
 static void set_app_version(void *b, const char *version)
 {
-    report(((Settings *)b)->log, "set_app_version: %s", shown(version));
+    Settings *s = b;
+
+    keep(&s->app_version, version);
+    report(s->log, "set_app_version: %s", shown(version));
 }
 
 static void set_user_agent(void *b, const char *user_agent)
 {
-    report(((Settings *)b)->log, "set_user_agent: %s", shown(user_agent));
+    Settings *s = b;
+
+    keep(&s->user_agent, user_agent);
+    report(s->log, "set_user_agent: %s", shown(user_agent));
 }
 
 static void set_computer_identity(void *b, const char *computer_id, const char *computer_name)
 {
-    report(((Settings *)b)->log, "set_computer_identity: %s %s", shown(computer_id),
-           shown(computer_name));
+    Settings *s = b;
+
+    keep(&s->computer_id, computer_id);
+    keep(&s->computer_name, computer_name);
+    report(s->log, "set_computer_identity: %s %s", shown(computer_id), shown(computer_name));
 }
 
 static void turn_off_server_checks(void *b)
 {
-    report(((Settings *)b)->log, "turn_off_server_checks");
+    Settings *s = b;
+
+    s->server_checks_off = 1;
+    report(s->log, "turn_off_server_checks");
 }
 
 static void turn_off_app_auth(void *b)
 {
-    report(((Settings *)b)->log, "turn_off_app_auth: the check still refuses");
+    Settings *s = b;
+
+    s->app_auth_off = 1;
+    report(s->log, "turn_off_app_auth: the check still refuses");
 }
 
 static void spawn(void *b, ServiceInterface *out)
