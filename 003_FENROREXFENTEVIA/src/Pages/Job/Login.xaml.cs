@@ -29,7 +29,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
 		  // select the password field
 		  PasswordField.Focus();
 		  // if content exists, select it
-		  if (PasswordField.Text.Length > 0)
+		  if (PasswordField.SecurePassword.Length > 0)
 		  {
 		    // Selected text is replaced by the next keystroke.
 		    PasswordField.SelectAll();
@@ -43,6 +43,14 @@ namespace FENROREX.FENTEVIA.Pages.Job
 		private void HideUserListOptionSelected(object sender, RoutedEventArgs e)
 		{
 			HideUserList();
+		}
+
+		/// <summary>
+		/// The PIN box's password cannot be bound, so the click hands it to the login command.
+		/// </summary>
+		private void LogIn(object sender, RoutedEventArgs e)
+		{
+			(DataContext as LoginPageViewModel)?.TryLogin.Execute(PasswordField.Password);
 		}
 		#endregion // Events
 		#endregion // Private Methods
