@@ -43,7 +43,7 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         private string _lastMessage;
         private Action _onMessageSent = DefaultCallback;
         private int _processId;
-        private IOption<ITopMenuElement> _view;
+        private IOption<ITopMenuElement> _view = None<ITopMenuElement>();
 
         private SendMessageViewState _viewState;
 
