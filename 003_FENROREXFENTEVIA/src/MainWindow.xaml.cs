@@ -145,6 +145,8 @@ namespace FENROREX.FENTEVIA
             HideModalPage = ReactiveCommand.Create<string>(ExecuteHideModalPage);
             OpenPageWithParameter = ReactiveCommand.Create<IViewModelParameter>(ExecuteOpenPageWithParameter);
             ShowModalPageWithParameter = ReactiveCommand.Create<IViewModelParameter>(ExecuteShowModalPageWithParameter);
+            RootButton.TargetCommand = Home;
+            BackButton.Command = Back;
 
             TopMenu.ShowModalPage = ShowModalPage;
             TopMenu.HideModalPage = HideModalPage;
