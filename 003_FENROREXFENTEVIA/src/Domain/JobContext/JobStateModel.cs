@@ -179,14 +179,17 @@ namespace FENROREX.FENTEVIA.Domain.JobContext
             var containerReceived = _containerContext.CurrentContainer.AsUnitObservable();
             var customerReceived = _lineDataProvider.Customer.AsUnitObservable();
             var languageReceived = _localizationContext.CurrentLanguage.AsUnitObservable();
+            var lineNameReceived = _lineDataProvider.LineName.AsUnitObservable();
 
-            // Any emission from the user, container, customer or language source reruns
-            // UpdateData. A language switch therefore re-reads every localized fallback. No other
-            // source refreshes the header.
+            // Any emission from the user, container, customer, language or line-name source reruns
+            // UpdateData. A language switch therefore re-reads every localized fallback, and each
+            // catalogue load that names the line shows its name. No other source refreshes the
+            // header.
             userReceived
                 .Merge(containerReceived)
                 .Merge(customerReceived)
                 .Merge(languageReceived)
+                .Merge(lineNameReceived)
                 .Subscribe(_ => UpdateData());
         }
         #endregion
