@@ -17,5 +17,14 @@ namespace FENROREX.FENTEVIA.Pages.SettingsMenu
         }
 
         #endregion CTOR
+
+        /// <summary>
+        /// Runs before the button's command opens its page: the settings entry closes, and its
+        /// modal page with it, so the page opened is not covered.
+        /// </summary>
+        private void OnButtonClick(object sender, RoutedEventArgs e)
+        {
+            (Window.GetWindow(this) as MainWindow)?.TopMenu.DeactivateView("settings");
+        }
     }
 }
