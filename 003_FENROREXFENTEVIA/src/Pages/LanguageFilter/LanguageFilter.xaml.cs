@@ -12,5 +12,14 @@ namespace FENROREX.FENTEVIA.Pages.LanguageFilter
             // Loads this page's XAML markup; its root grid holds no child elements.
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A choice closes the page: the caller may replace the filter this page shows, so it
+        /// would keep showing the old language. The hide is queued, so the choice runs first.
+        /// </summary>
+        private void OnLanguageClick(object sender, RoutedEventArgs e)
+        {
+            CommandContext.HideModalPage.Execute("FENTEVIA.Keys.LanguageFilterPage");
+        }
     }
 }
