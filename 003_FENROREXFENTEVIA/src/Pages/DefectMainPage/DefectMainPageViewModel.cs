@@ -163,8 +163,8 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
 
         public void ApplyActivationParameter(object parameter)
         {
-            // The parameter is kept so a later language switch can rebuild with the same defect,
-            // parts and process.
+            // The parameter is read by UpdateViewModel at once; a later language switch rebuilds
+            // from the saved navigation state.
             _parameter = Fp.Some(parameter as IViewModelParameter<DefectMainPageParameters>);
             UpdateViewModel();
         }

@@ -9,7 +9,7 @@ namespace FENROREX.FENTEVIA.Pages.LanguageFilter
     {
         public LanguageFilter()
         {
-            // Loads this page's XAML markup; its root grid holds no child elements.
+            // Loads this page's XAML markup: the current language, a button for each language and Close.
             InitializeComponent();
         }
 

@@ -8,7 +8,7 @@ namespace FENROREX.FENTEVIA.Pages.SettingsMenu
         #region CTOR
 
         /// <summary>
-        /// Only loads the XAML-defined content; the page adds no logic here.
+        /// Only loads the XAML-defined content; OnButtonClick closes the settings entry.
         /// </summary>
         public SettingsMenu()
         {
