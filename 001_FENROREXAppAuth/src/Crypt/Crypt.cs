@@ -26,8 +26,9 @@ namespace FENROREX.AppAuth.Crypt {
         }
 
         /// <summary>
-        /// Copies the input into unmanaged memory, lets the engine fill an ExternBuffer, then
-        /// copies the result back and hands the native buffer to the engine's dispose callback.
+        /// Copies the input into unmanaged memory, lets the engine fill an ExternBuffer, frees the
+        /// input copy, then copies the result back and hands the native buffer to the engine's
+        /// dispose callback.
         /// </summary>
         public byte[] Encrypt(byte[] buffer) {
             Guard();
@@ -36,6 +37,7 @@ namespace FENROREX.AppAuth.Crypt {
             Marshal.Copy(buffer, 0, inPtr, buffer.Length);
             // If the engine gave no encrypt callback, d stays empty and an empty array comes back.
             _encrypt?.Invoke(_service, inPtr, buffer.Length, ref d);
+            Marshal.FreeHGlobal(inPtr);
             var outPut = d.GetBuffer();
             d.Dispose();
             return outPut;
@@ -50,6 +52,7 @@ namespace FENROREX.AppAuth.Crypt {
             var inPtr = Marshal.AllocHGlobal(buffer.Length);
             Marshal.Copy(buffer, 0, inPtr, buffer.Length);
             _decrypt?.Invoke(_service, inPtr, buffer.Length, ref d);
+            Marshal.FreeHGlobal(inPtr);
             var outPut = d.GetBuffer();
             d.Dispose();
             return outPut;
