@@ -143,6 +143,13 @@ namespace FENROREX.FENTEVIA
 
         public void ShowPageModal(IViewModelParameter viewModelParameter)
         {
+            // As in ShowPage, a null parameter or a blank key is logged and ignored.
+            if (IsInvalidParameter(viewModelParameter))
+            {
+                Logger.Warn("Reicived invalid parameter. Ignoring.");
+                return;
+            }
+
             // Stored before navigating so that OnModalPageLoaded can hand it to the page's view
             // model. It is stored even when the Uri lookup below fails.
             _lastParameter = Some(viewModelParameter);
@@ -262,20 +269,36 @@ namespace FENROREX.FENTEVIA
                     .Equals(Path.GetFileName(uri.OriginalString),
                         StringComparison.InvariantCultureIgnoreCase))
                 {
-                    // Navigating to an empty PageFunction clears the frame. Removing the back
-                    // entry keeps the hidden page out of the journal.
+                    // Navigating to an empty PageFunction clears the frame. The navigation
+                    // completes later, so the back entry is removed then: that keeps the hidden
+                    // page out of the journal.
+                    void RemoveHiddenPageEntry(object sender, NavigationEventArgs e)
+                    {
+                        ModalPagesFrame.LoadCompleted -= RemoveHiddenPageEntry;
+                        ModalPagesFrame.NavigationService.RemoveBackEntry();
+                    }
+
+                    ModalPagesFrame.LoadCompleted += RemoveHiddenPageEntry;
                     ModalPagesFrame.Navigate(new PageFunction<object>());
-                    ModalPagesFrame.NavigationService.RemoveBackEntry();
                     IsShowModalPage = false;
                 }
             }));
         }
 
+        /// <summary>
+        /// The handlers are removed before they are added, so a page loaded again keeps one pair.
+        /// </summary>
         private void Localize(Page page)
         {
-            page.Loaded += (sender, e) => _localizationContext.Register(page);
-            page.Unloaded += (sender, e) => _localizationContext.Unregister(page);
+            page.Loaded -= RegisterPage;
+            page.Unloaded -= UnregisterPage;
+            page.Loaded += RegisterPage;
+            page.Unloaded += UnregisterPage;
         }
+
+        private void RegisterPage(object sender, RoutedEventArgs e) => _localizationContext.Register((Page) sender);
+
+        private void UnregisterPage(object sender, RoutedEventArgs e) => _localizationContext.Unregister((Page) sender);
 
         private void OnModalPageLoaded(object sender, NavigationEventArgs e)
         {
