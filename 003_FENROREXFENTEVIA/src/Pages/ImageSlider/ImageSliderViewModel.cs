@@ -102,6 +102,7 @@ namespace FENROREX.FENTEVIA.Pages.ImageSlider
                     // an entry that is no longer listed.
                     _images.ForEach(i => i.Dispose());
                     _images.Clear();
+                    ImagesCount = 0;
                 });
         }
 
@@ -194,10 +195,11 @@ namespace FENROREX.FENTEVIA.Pages.ImageSlider
 
         private void SetImageAt(int i)
         {
-            _currentIndex = RepeatIndex(i);
             DispatchAccessChecked(
                 () =>
                 {
+                    // Wrapped here, after any queued clear and adds, so it reads the new list.
+                    _currentIndex = RepeatIndex(i);
                     // A -1 index from an empty list leaves the previously shown properties
                     // untouched.
                     if (_currentIndex >= 0)
