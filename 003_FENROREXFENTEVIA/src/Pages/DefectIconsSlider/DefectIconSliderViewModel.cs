@@ -19,6 +19,7 @@ using FENROREX.Toolkit.Rx;
 using FENROREX.Toolkit.Wpf;
 using FENROREX.Toolkit.Wpf.Controls;
 using MoreLinq;
+using NLog;
 using Reactive.Bindings;
 using ReactiveProperty = Reactive.Bindings.ReactiveProperty<bool>;
 
@@ -30,6 +31,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
   /// </summary>
   public sealed class DefectIconSliderViewModel : INotifyPropertyChanged, IViewModel, INavigationModel, IDisposable
   {
+    private static readonly Logger Logger = LogManager.GetLogger(nameof(DefectIconSliderViewModel));
     private readonly ReactiveProperty _isRestored =
       new ReactiveProperty(false, ReactivePropertyMode.DistinctUntilChanged);
 
@@ -37,6 +39,12 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
     private readonly IDataLayer _dataLayer;
     private readonly IDefectIconProvider _iconProvider;
     private readonly IContentLanguageProvider _languageProvider;
+    private readonly IDisposable _languageSubscription;
+    /// <summary>
+    /// Held while the tiles are rebuilt, so an activation and a language change never rebuild
+    /// at the same time or read parameters half-stored.
+    /// </summary>
+    private readonly object _updateLock = new object();
     private int _currentPageIndex;
     private ObservableCollection<ObservableCollection<DefectIconView>> _defectIcons;
     private OpenPageParameters<DefectIconSliderParameters> _openThisPageParameter;
@@ -54,7 +62,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
 
       // Rebuilds only once parts are known. It also skips repeat emissions of the same LCID, so
       // re-announcing the current language does not recreate every tile.
-      _languageProvider.CurrentContentLanguage
+      _languageSubscription = _languageProvider.CurrentContentLanguage
         .Where(lang => lang != null && _partIds != null)
         .DistinctUntilChanged(lang => lang.Lcid)
         .Subscribe(_ => UpdateView());
@@ -151,7 +159,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
 
     /// <summary>
     /// Parameters of another type are ignored. The rebuild runs on a background task so the caller
-    /// never waits for the defect query.
+    /// never waits for the defect query; a failure there is logged.
     /// </summary>
     public void ApplyActivationParameter(object parameter)
     {
@@ -161,8 +169,18 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
         {
           Task.Run(() =>
           {
-            StoreParameters(param.Parameter);
-            UpdateViewAndResetUi();
+            try
+            {
+              lock (_updateLock)
+              {
+                StoreParameters(param.Parameter);
+                UpdateViewAndResetUi();
+              }
+            }
+            catch (Exception e)
+            {
+              Logger.Error(e, "Defect tiles could not be built.");
+            }
           });
         });
     }
@@ -287,7 +305,10 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
 
     private void UpdateView()
     {
-      FillCollection();
+      lock (_updateLock)
+      {
+        FillCollection();
+      }
     }
 
     private void UpdateViewAndResetUi()
@@ -336,6 +357,8 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
 
     public void Dispose()
     {
+      _languageSubscription.Dispose();
+      DisposeCollection(DefectIcons);
       _isRestored.Dispose();
       _navigationCommand.Dispose();
     }
