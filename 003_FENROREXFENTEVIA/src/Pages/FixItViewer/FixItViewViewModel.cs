@@ -167,10 +167,10 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
                     var message = ConstructFeedbackMessage();
                     _onSendMessageCallback = () =>
                     {
-                        // The empty handlers keep a failed send from surfacing through Rx's
+                        // A failed send shows Error on this page instead of surfacing through Rx's
                         // default error path.
                         _messanger.SendMessage(message)
-                            .Subscribe(_ => { }, _ => { }, () => { });
+                            .Subscribe(_ => { }, _ => { SwitchToSendResultState(FixItFeedbackSendResult.Error); }, () => { });
                     };
                     SendMessageParameter.Parameter.OnMessageSentCallback = _onSendMessageCallback;
                 }
@@ -328,15 +328,8 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
 
         private void UpdateCurrentView()
         {
-            if (_internalSteps.Count == 0)
-            {
-                return;
-            }
-
-            var firstStep = _internalSteps[0];
-            // Defect and language come from the first cached step, which is why an empty list is
-            // left alone above.
-            var steps = _dataLayer.GetFixItSteps(firstStep.DefectId, firstStep.Lcid);
+            // The source of the current activation, so steps added to an empty list show too.
+            var steps = _fixItHolder;
 
             // Walks backwards so RemoveAt does not shift entries that are still to be visited.
             // Existing steps are replaced in place and keep their order.
