@@ -221,7 +221,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
 
             this.DefectHeader.AddRange(
                 this._searchable.CustomerName.Select(
-                    namePart => new SearchableFieldPartString() { Value = namePart.Value, Style = namePart.IsScored ? StyleEnum.DefectTagFound : StyleEnum.DefectStandardNumber }));
+                    namePart => new SearchableFieldPartString() { Value = namePart.Value, Style = namePart.IsScored ? StyleEnum.DefectTagFound : StyleEnum.DefectCustomerName }));
         }
 
         private void UpdateDefectId()

@@ -22,6 +22,8 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine {
     }
 
     private void DataContextChangedEventHandler(object sender, DependencyPropertyChangedEventArgs e) {
+      // A replaced view model's subscription ends here, so it no longer drives this page.
+      _modeDisposable?.Dispose();
       if (e.NewValue is SearchEngineViewModel viewModel) {
         // ObserveOnDispatcher is needed because the handler sets properties on UI elements.
         _modeDisposable = viewModel.Mode
