@@ -22,7 +22,9 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
     {
         private readonly IAQLCalculator _calculator;
         private CancellationTokenSource _source;
+        private readonly object _sourceLock = new object();
         private readonly ILocalizationContext _localizationContext;
+        private readonly IDisposable _languageSubscription;
 
         public static readonly DependencyProperty AQLPlanProperty = DependencyProperty.Register(
             "AQLPlan", typeof(AQLPlanType), typeof(AQLCalcModel), new PropertyMetadata(AQLPlanType.Single));
@@ -124,8 +126,7 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
         {
             try
             {
-                // Inside the try: a quick burst runs GetToken on several threads, and one may
-                // dispose the source another has just made.
+                // Inside the try, like every step of a run that may be superseded.
                 var token = GetToken();
                 await Task.Delay(250, token);
                 var inspectonLevel = CheckLevelsSource[levelIdx];
@@ -201,19 +202,23 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
 
         /// <summary>
         /// Exceptions from cancelling or disposing the previous source are ignored so that a new
-        /// token is always returned.
+        /// token is always returned. The swap is locked, so when runs start together on several
+        /// threads, each still cancels the one before it.
         /// </summary>
         private CancellationToken GetToken()
         {
-            try {
-                _source?.Cancel();
-                _source?.Dispose();
-            } catch (Exception) {
-                 
+            lock (_sourceLock)
+            {
+                try {
+                    _source?.Cancel();
+                    _source?.Dispose();
+                } catch (Exception) {
+
+                }
+
+                _source = new CancellationTokenSource();
+                return _source.Token;
             }
- 
-            _source = new CancellationTokenSource();
-            return _source.Token;
         }
 
         private double GetDouble(string value)
@@ -264,7 +269,7 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
 
             // Recalculates when the language changes so that the cumulative-size label is
             // refreshed.
-            localizationContext.CurrentLanguage.ObserveOnDispatcher().Subscribe(_ => UpdateModel());
+            _languageSubscription = localizationContext.CurrentLanguage.ObserveOnDispatcher().Subscribe(_ => UpdateModel());
 
             _localizationContext = localizationContext;
         }
@@ -299,6 +304,10 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
             AQLPlan = AQLPlanType.Single;
         }
 
-        public void Dispose() => _source?.Dispose();
+        public void Dispose()
+        {
+            _languageSubscription.Dispose();
+            _source?.Dispose();
+        }
     }
 }
