@@ -223,7 +223,12 @@ namespace FENROREX.FENTEVIA.TopMenu
                     if (!ch.Equals(cb))
                         if (ch.IsChecked ?? false)
                             ch.IsChecked = false;
+                }
 
+                // Each uncheck above enables every toggle again, so a blocking option disables
+                // the others only after all of them are unchecked.
+                foreach (var ch in _toggles)
+                {
                     if(me.IsBlocksMenu && !ch.Equals(cb))
                     {
                         TopMenuMainToggle.IsEnabled = false;
