@@ -23,6 +23,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
         private static readonly Logger Logger = LogManager.GetLogger("ServerState.Model");
         private readonly ISessionProvider _sessionProvider;
         private readonly SerialDisposable _cacheUpdate = new SerialDisposable();
+        private readonly IDisposable _online;
         private Task _task;
         private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         /// <summary>
@@ -36,7 +37,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
             // Held in a SerialDisposable so that Dispose ends the cache-update subscription.
             _cacheUpdate.Disposable = cacheUpdateStateProvider.UpdateState.Subscribe(ApplyCacheUpdaterState,
                 err => Logger.Error(err.Message));
-            pingService.IsOnline.Subscribe(v =>
+            _online = pingService.IsOnline.Subscribe(v =>
             {
                 Logger.Info($"Now {(v ? "online" : "offline")}");
                 ApplyOnlineState(v);
@@ -103,6 +104,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
         public void Dispose()
         {
             _cacheUpdate.Dispose();
+            _online.Dispose();
             _cancellationTokenSource.Cancel();
             _cancellationTokenSource.Dispose();
         }

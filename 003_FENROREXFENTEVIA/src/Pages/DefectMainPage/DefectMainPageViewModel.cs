@@ -309,6 +309,9 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
 
         public void Dispose()
         {
+            DefectView?.Dispose();
+            DefectIcon?.Dispose();
+            (LangFilterView as IDisposable)?.Dispose();
             _restoreState.Dispose();
         }
 

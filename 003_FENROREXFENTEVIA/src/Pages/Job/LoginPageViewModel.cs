@@ -47,7 +47,8 @@ namespace FENROREX.FENTEVIA.Pages.Job
                 .Subscribe(_ =>
                 {
                     UpdateView();
-                });
+                })
+                .AddTo(_subscriptions);
 
             SubscribeToUserContext(_userContext, appStateProvider, stateObserver);
 
@@ -349,7 +350,8 @@ namespace FENROREX.FENTEVIA.Pages.Job
                     // Fills the lists at once instead of waiting for the first update
                     // notification.
                     UpdateUsers();
-                });
+                })
+                .AddTo(_subscriptions);
         }
 
         private void UpdateUsers()
@@ -445,7 +447,8 @@ namespace FENROREX.FENTEVIA.Pages.Job
                     {
                         _userContext.Logout();
                         UpdateUsers();
-                    });
+                    })
+                    .AddTo(_subscriptions);
             }
 
             UpdateView();
@@ -464,6 +467,11 @@ namespace FENROREX.FENTEVIA.Pages.Job
         private readonly SerialDisposable _userContextSubcribtion =
             new SerialDisposable();
 
+        /// <summary>
+        /// The subscriptions on services that outlive this view model, ended by Dispose.
+        /// </summary>
+        private readonly CompositeDisposable _subscriptions = new CompositeDisposable();
+
         private readonly Model.Job.IJobContext _jobContext;
 
         private readonly Model.IContextReseter _reseter;
@@ -476,6 +484,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
             // Disposing the SerialDisposable also disposes the subscription group it currently
             // holds.
             _userContextSubcribtion.Dispose();
+            _subscriptions.Dispose();
             _source?.Dispose();
         }
     }
