@@ -42,6 +42,10 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         private bool _isNewSolutionMessage;
         private string _lastMessage;
         private Action _onMessageSent = DefaultCallback;
+        /// <summary>
+        /// Held by a reset and by the end of a send, which run on different threads.
+        /// </summary>
+        private readonly object _stateLock = new object();
         private int _processId;
         private IOption<ITopMenuElement> _view = None<ITopMenuElement>();
 
@@ -192,16 +196,18 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         private async Task BeginSendProcess()
         {
             // Snapshot first: LastMessage is cleared straight away, and later edits must not
-            // change what gets sent.
-            var (messageStr, processId, defectName) = (LastMessage, ProcessId, DefectName);
+            // change what gets sent. The callback is taken with it, so a reset during the send
+            // cannot drop it.
+            var (messageStr, processId, defectName, onMessageSent) = (LastMessage, ProcessId, DefectName, _onMessageSent);
             LastMessage = string.Empty;
+            _onMessageSent = DefaultCallback;
 
             var result = await ConstructAndSendMessage(messageStr, processId, defectName);
             // Both outcomes go through SetSentState, so the caller's callback fires on failure as
             // well as on success.
             result.Match(
-                _ => { SetSentState(SendMessageViewState.Success); },
-                _ => { SetSentState(SendMessageViewState.Error); });
+                _ => { SetSentState(SendMessageViewState.Success, onMessageSent); },
+                _ => { SetSentState(SendMessageViewState.Error, onMessageSent); });
         }
 
         private async Task<IResult<object>> ConstructAndSendMessage(string messageStr, int processId, string defectName)
@@ -295,21 +301,31 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         /// </summary>
         private void ResetState()
         {
-            ProcessId = 0;
-            LastMessage = string.Empty;
-            DefectName = string.Empty;
-            ViewState = SendMessageViewState.Ready;
-            IsNewSolutionMessage = false;
-            _onMessageSent = DefaultCallback;
+            lock (_stateLock)
+            {
+                ProcessId = 0;
+                LastMessage = string.Empty;
+                DefectName = string.Empty;
+                ViewState = SendMessageViewState.Ready;
+                IsNewSolutionMessage = false;
+                _onMessageSent = DefaultCallback;
+            }
         }
 
-        private void SetSentState(SendMessageViewState state)
+        /// <summary>
+        /// The result is shown only while the page still shows Sending: a page reset during the
+        /// send stays reset. The send's own callback is invoked either way, once; a later general
+        /// message cannot trigger it.
+        /// </summary>
+        private void SetSentState(SendMessageViewState state, Action onMessageSent)
         {
-            SetState(state);
-            // Invoked once, then cleared, so a later general message cannot trigger the defect
-            // caller's callback.
-            _onMessageSent();
-            _onMessageSent = DefaultCallback;
+            lock (_stateLock)
+            {
+                if (ViewState == SendMessageViewState.Sending)
+                    SetState(state);
+            }
+
+            onMessageSent();
         }
 
         private void SetState(SendMessageViewState state)
