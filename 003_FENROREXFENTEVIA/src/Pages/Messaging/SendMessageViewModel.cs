@@ -28,8 +28,8 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
     public class SendMessageViewModel : INotifyPropertyChanged, IViewModel
     {
         /// <summary>
-        /// Shared no-op so _onMessageSent is never null; it is restored after every send and every
-        /// reset.
+        /// Shared no-op so _onMessageSent is never null; it is restored when a send starts and on
+        /// every reset.
         /// </summary>
         private static readonly Action DefaultCallback = () => { };
         private static readonly Logger Logger = LogManager.GetLogger("MessageSenderView");
