@@ -43,10 +43,10 @@ namespace FENROREX.AppAuth {
     /// Holds its own copy of the service struct. Dispose releases the native service.
     /// </summary>
     internal class AppAuthService : IAuthService, IDisposable {
-        private ServiceInteraface _service;
+        private ServiceInterface _service;
         private readonly LogCallback _logCallback;
 
-        public AppAuthService(ref ServiceInteraface service, LogCallback logCallback) {
+        public AppAuthService(ref ServiceInterface service, LogCallback logCallback) {
             _service = service; 
             _logCallback = logCallback;
         }
@@ -88,7 +88,7 @@ namespace FENROREX.AppAuth {
         }
 
         public ICryptService Get() {
-            return _service.GetCryptServise();
+            return _service.GetCryptService();
         }
 
         public void Dispose() {

@@ -49,12 +49,12 @@ namespace FENROREX.AppAuth {
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         internal delegate void PtrStringParameterDelegate(
-                                                          IntPtr biulderPtr, 
+                                                          IntPtr builderPtr, 
                                                           [MarshalAs(UnmanagedType.LPStr)] string value);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         internal delegate void PtrStringStringParameterDelegate(
-                                                                IntPtr biulderPtr, 
+                                                                IntPtr builderPtr, 
                                                                 string value, 
                                                                 string value2);
 
@@ -68,18 +68,18 @@ namespace FENROREX.AppAuth {
         internal delegate void PtrUInt32PtrParameterDelegate(IntPtr builderPtr, uint appId, IntPtr appName);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        internal delegate void PtrPtrPtrParameterDelegate(IntPtr biulderPtr, IntPtr value, IntPtr value2);
+        internal delegate void PtrPtrPtrParameterDelegate(IntPtr builderPtr, IntPtr value, IntPtr value2);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        internal delegate void PtrPtrParameterDelegate(IntPtr biulderPtr, IntPtr value);
+        internal delegate void PtrPtrParameterDelegate(IntPtr builderPtr, IntPtr value);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        internal delegate void OnlyPtrParameterDelegate(IntPtr biulderPtr);
+        internal delegate void OnlyPtrParameterDelegate(IntPtr builderPtr);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         internal delegate void SpawnDelegate(
-                                             IntPtr biulderPtr, 
-                                             [MarshalAs(UnmanagedType.Struct)] ref ServiceInteraface serviceInteraface);
+                                             IntPtr builderPtr, 
+                                             [MarshalAs(UnmanagedType.Struct)] ref ServiceInterface serviceInterface);
 
         /// <summary>
         /// Picks the native library that matches the process bitness; loading the wrong one would
@@ -184,7 +184,7 @@ namespace FENROREX.AppAuth {
         /// </summary>
         public IAuthService Spawn() {
             Guard();
-            var p = new ServiceInteraface();
+            var p = new ServiceInterface();
             _spawn?.Invoke(_serviceBuilder, ref p);
             // The log delegate is passed on so it stays alive as long as the service.
             var service = new AppAuthService(ref p, _logCallback);

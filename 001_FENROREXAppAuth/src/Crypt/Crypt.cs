@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace FENROREX.AppAuth.Crypt {
     /// <summary>
-    /// Filled in by the native engine through GetCryptServise; the fields are laid out to match the
+    /// Filled in by the native engine through GetCryptService; the fields are laid out to match the
     /// engine's function table, so their order must not change.
     /// </summary>
     internal struct CryptInterface : IDisposable, ICryptService {

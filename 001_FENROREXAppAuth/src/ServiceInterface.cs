@@ -9,7 +9,7 @@ namespace FENROREX.AppAuth {
     /// The engine's service function table; the field order must match the native struct filled by
     /// the spawn call.
     /// </summary>
-    internal struct ServiceInteraface : IDisposable {
+    internal struct ServiceInterface : IDisposable {
         private IntPtr                  _service;
         private PerformCheckDelegate    _performCheck;
         private PerformCheckLicensKeyDelegatePtr   _performCheckLicenseKey;
@@ -106,7 +106,7 @@ namespace FENROREX.AppAuth {
         /// Returns the CryptInterface boxed as ICryptService. Its native handle is released only
         /// when the caller disposes it.
         /// </summary>
-        public ICryptService GetCryptServise() {
+        public ICryptService GetCryptService() {
             Guard();
             var result = new CryptInterface();
             _getCryptService?.Invoke(_service, ref result);
