@@ -40,10 +40,10 @@ namespace FENROREX.AppAuth {
             var builder = new ServiceBuilderInterface();
             // Wraps the Action in a LogCallback so it can be passed to native code as a Cdecl
             // function pointer.
-            var callBack = callback == null ? null : new LogCallback(callback);
-            builder._logCallback = callBack;
+            var logCallback = callback == null ? null : new LogCallback(callback);
+            builder._logCallback = logCallback;
             // The engine fills _serviceBuilder and the delegates into this struct, passed by ref.
-            InitBuilder(ref builder, callBack);
+            InitBuilder(ref builder, logCallback);
             return builder;
         }
 

@@ -86,10 +86,10 @@ namespace FENROREX.AppAuth {
         /// </summary>
         public IAuthInfo GetAuthInfo() {
             Guard();
-            var digest = new ExternAuthStateInfo();
-            _getAuthInfo?.Invoke(_service, ref digest);
-            var r = digest.ToAuthInfo();
-            digest.Dispose();
+            var stateInfo = new ExternAuthStateInfo();
+            _getAuthInfo?.Invoke(_service, ref stateInfo);
+            var r = stateInfo.ToAuthInfo();
+            stateInfo.Dispose();
             return r;
         }
 

@@ -38,9 +38,9 @@ namespace FENROREX.AppAuth.Crypt {
             // If the engine gave no encrypt callback, d stays empty and an empty array comes back.
             _encrypt?.Invoke(_service, inPtr, buffer.Length, ref d);
             Marshal.FreeHGlobal(inPtr);
-            var outPut = d.GetBuffer();
+            var output = d.GetBuffer();
             d.Dispose();
-            return outPut;
+            return output;
         }
 
         /// <summary>
@@ -53,9 +53,9 @@ namespace FENROREX.AppAuth.Crypt {
             Marshal.Copy(buffer, 0, inPtr, buffer.Length);
             _decrypt?.Invoke(_service, inPtr, buffer.Length, ref d);
             Marshal.FreeHGlobal(inPtr);
-            var outPut = d.GetBuffer();
+            var output = d.GetBuffer();
             d.Dispose();
-            return outPut;
+            return output;
         }
 
         private void Guard() {
