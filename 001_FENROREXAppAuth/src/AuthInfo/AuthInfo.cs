@@ -33,8 +33,7 @@ namespace FENROREX.AppAuth.AuthInfo {
         /// A null Session hashes to 0.
         /// </summary>
         public override int GetHashCode() {
-            int? hashCode = Session?.GetHashCode();
-            return hashCode != null ? Convert.ToInt32(hashCode) : 0;
+            return Session?.GetHashCode() ?? 0;
         }
 
         public AuthInfo(ExternAuthStateInfo stateInfo) {
