@@ -72,9 +72,7 @@ namespace FantasyNet
 
         public static IEnumerable<IResult> Do(this IEnumerable<IResult> collection, Action ok, Action<Exception> err = null) {
             foreach(var result in collection) {
-                // This cast works for results made by Ok() and Err(); any other IResult type would
-                // throw InvalidCastException.
-                Do((IResult<object>)result, _ => ok(), err);
+                Do(result, _ => ok(), err);
                 yield return result;
             }
         }
@@ -113,7 +111,7 @@ namespace FantasyNet
             foreach(var result in collection) {
                 var isErr = false;
                 Exception err = null;
-                ((IResult<object>)result).Match(null, e => {
+                result.Match(null, e => {
                     isErr = true;
                     err = e;
                 });
