@@ -167,10 +167,7 @@ namespace FantasyNet
 
             var accum = acc;
             foreach(var o in collection) {
-                // The lambda captures a copy so foldFunc gets the accumulator value from before
-                // this step.
-                var ac = accum;
-                o.Match(x => accum = foldFunc(ac, x));
+                o.Match(x => accum = foldFunc(accum, x));
             }
             return Some(accum);
         }
