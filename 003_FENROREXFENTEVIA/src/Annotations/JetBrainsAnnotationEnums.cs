@@ -32,7 +32,7 @@ namespace FENROREX.FENTEVIA.Annotations
         /// <summary>Method can change content of the collection but does not add new elements.</summary>
         ModifyExistingContent = 2,
         /// <summary><see>Method can add new elements to the collection</see>.</summary>
-        UpdatedContent = ModifyExistingContent | 4, // 0x00000006
+        UpdatedContent = ModifyExistingContent | 4,
     }
     
     [Flags]
@@ -40,7 +40,7 @@ namespace FENROREX.FENTEVIA.Annotations
         /// <summary>
         /// Default is 4 | 2 | 1 = 7; C# allows it to refer to members declared below.
         /// </summary>
-        Default = InstantiatedWithFixedConstructorSignature | Assign | Access, // 0x00000007
+        Default = InstantiatedWithFixedConstructorSignature | Assign | Access,
         Access = 1,
         Assign = 2,
         InstantiatedWithFixedConstructorSignature = 4,
@@ -59,13 +59,13 @@ namespace FENROREX.FENTEVIA.Annotations
         /// <summary>
         /// Default equals Itself (1), so the two cannot be told apart at run time.
         /// </summary>
-        Default = Itself, // 0x00000001
+        Default = Itself,
         Itself = 1,
         Members = 2,
         /// <summary>
         /// WithMembers is 2 | 1 = 3 and covers both the target and its members.
         /// </summary>
-        WithMembers = Members | Itself, // 0x00000003
+        WithMembers = Members | Itself,
     }
 
 }
