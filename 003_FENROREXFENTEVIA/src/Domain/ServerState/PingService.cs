@@ -25,7 +25,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
         /// <summary>
         /// Empty response type, because only whether the request succeeds matters.
         /// </summary>
-        private class PingResponce
+        private class PingResponse
         {
             
         }
@@ -44,7 +44,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
                 // Wait blocks the scheduled callback until the request finishes. The error branch
                 // of the result sets offline.
                 var result =
-                    Fp.Result(() => Fp.Unwrap(_webApiSystem.GetRequest<PingResponce>("ping").Wait()));
+                    Fp.Result(() => Fp.Unwrap(_webApiSystem.GetRequest<PingResponse>("ping").Wait()));
                 ApplyPingResult(result);
             }
             catch (Exception e)
@@ -55,7 +55,7 @@ namespace FENROREX.FENTEVIA.Domain.ServerState
             }
         }
 
-        private void ApplyPingResult(IResult<PingResponce> result)
+        private void ApplyPingResult(IResult<PingResponse> result)
         {
             result.Match(r => _isOnline.Value = true, err => _isOnline.Value = false);
         }
