@@ -48,15 +48,14 @@ namespace FENROREX.FENTEVIA.Domain.UiNavigation.NavigationStates
             // restore.
             if ((page = e.Content as Page) == null || e.Content is INeedSurvive)
                 return;
-            String viewKey = String.Empty;
-            var viewKeyValue = page.GetMetaData().TryGetValue("ViewKey", out viewKey)?viewKey:null;
+            var viewKey = page.GetMetaData().TryGetValue("ViewKey", out string value) ? value : null;
 
 
             // Without ViewKey metadata, nothing is bound and no history entry is popped.
-            if (viewKeyValue == null)
+            if (viewKey == null)
                 return;
             _sharedData.ModelViewConnector
-                .GetViewModel(viewKeyValue)
+                .GetViewModel(viewKey)
                 .Match(viewModel => page.DataContext = viewModel);
             // This runs after binding, so the view model is in place before its state is set.
             _sharedData.History.RestoreState(page);
