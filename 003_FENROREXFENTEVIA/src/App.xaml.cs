@@ -48,7 +48,7 @@ namespace FENROREX.FENTEVIA
         {
             // The resolve handler is attached before ConfigureLogs runs, so libraries that logging
             // needs can be found in the application folder.
-            AssemblyLoadEvent();
+            AttachAssemblyResolveHandler();
             ConfigureLogs();
         }
 
@@ -68,7 +68,7 @@ namespace FENROREX.FENTEVIA
         /// <summary>
         /// Attach callback to resolving dependencies event.
         /// </summary>
-        private static void AssemblyLoadEvent()
+        private static void AttachAssemblyResolveHandler()
         {
             var folderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // ReSharper disable once AssignNullToNotNullAttribute
@@ -178,21 +178,21 @@ namespace FENROREX.FENTEVIA
 
             // With the pattern "report_*.log" (length 12, '*' at index 7) this gives 5, so the
             // digit read is the character just before ".log".
-            var loc = LogFilePattern.Length - LogFilePattern.IndexOf("*", StringComparison.InvariantCulture);
+            var offsetFromEnd = LogFilePattern.Length - LogFilePattern.IndexOf("*", StringComparison.InvariantCulture);
 
             foreach (var n in files)
             {
-                var charIndex = n.Length - loc;
+                var charIndex = n.Length - offsetFromEnd;
                 int val;
                 // Only one character is read, and a non-digit there gives index 0.
                 var newIndex = int.TryParse(n.Substring(charIndex, 1), out val)
                     ? val + 1
                     : 0;
 
-                var a = n.Substring(0, charIndex);
-                var b = n.Substring(charIndex + 1, n.Length - charIndex - 1);
+                var prefix = n.Substring(0, charIndex);
+                var suffix = n.Substring(charIndex + 1, n.Length - charIndex - 1);
 
-                var destFile = $"{a}{newIndex}{b}";
+                var destFile = $"{prefix}{newIndex}{suffix}";
 
                 File.Move(n, destFile);
             }
