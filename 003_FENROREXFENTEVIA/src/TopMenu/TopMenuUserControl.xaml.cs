@@ -102,7 +102,7 @@ namespace FENROREX.FENTEVIA.TopMenu
              Fp.Some(sender as TopMenuElement)
                 .Map<TopMenuElement, System.Action>((elem) => () => Activate(elem))
                 .Either(_ => Dispatcher.CheckAccess(),
-                        activateActon => activateActon,
+                        activateAction => activateAction,
                         activateAction => new Action(() => Dispatcher.BeginInvoke(activateAction)))
                 .EitherResult()
                 .Match(action => action());
@@ -196,10 +196,10 @@ namespace FENROREX.FENTEVIA.TopMenu
                 if(rb.DataContext is TopMenuElement me)
                 {        
                     _toggles.ForEach(ch => ch.IsEnabled = true);
-                    var z = _toggles.FirstOrDefault(t => t.IsChecked == true);
+                    var checkedToggle = _toggles.FirstOrDefault(t => t.IsChecked == true);
                     // The main toggle stays disabled only while the checked option blocks the
                     // menu.
-                    TopMenuMainToggle.IsEnabled = (z?.DataContext as TopMenuElement)?.IsBlocksMenu != true;
+                    TopMenuMainToggle.IsEnabled = (checkedToggle?.DataContext as TopMenuElement)?.IsBlocksMenu != true;
 
                     me.NotifyModelUnchecked();
                     // When one option replaces another, the new one is already checked here, so
