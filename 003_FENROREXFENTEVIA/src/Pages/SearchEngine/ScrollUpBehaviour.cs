@@ -12,8 +12,8 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
     /// </summary>
     public class ScrollUpBehaviour
     {
-        public static readonly DependencyProperty ObservableProperty = DependencyProperty.RegisterAttached("Observable", typeof(IObservable<Unit>), typeof(ScrollUpBehaviour), new PropertyMetadata((object)null, new PropertyChangedCallback(OnObservablePropertyChanged)));
-        public static readonly DependencyProperty ThrottleProperty = DependencyProperty.RegisterAttached("Throttle", typeof(int), typeof(ScrollUpBehaviour), new PropertyMetadata((object)0, new PropertyChangedCallback(OnThrottlePropertyChanged)));
+        public static readonly DependencyProperty ObservableProperty = DependencyProperty.RegisterAttached("Observable", typeof(IObservable<Unit>), typeof(ScrollUpBehaviour), new PropertyMetadata(null, OnObservablePropertyChanged));
+        public static readonly DependencyProperty ThrottleProperty = DependencyProperty.RegisterAttached("Throttle", typeof(int), typeof(ScrollUpBehaviour), new PropertyMetadata(0, OnThrottlePropertyChanged));
         /// <summary>
         /// Holds the live subscription so that a new Observable or Throttle value can dispose it
         /// before subscribing again.
@@ -25,16 +25,14 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             // A Throttle change rebuilds the subscription so the new delay takes effect. Disposing
             // first keeps the old and new subscriptions from both scrolling.
             GetDisposable(d)?.Dispose();
-            DependencyObject o = d;
-            int num = (e.NewValue is int result ? result : 0);
-            SetThrottle(o, num);
-            if (!(GetObservable(d) is IObservable<Unit> observer) || !(d is ScrollViewer scrollViewer))
+            SetThrottle(d, e.NewValue is int result ? result : 0);
+            if (!(GetObservable(d) is IObservable<Unit> observable) || !(d is ScrollViewer scrollViewer))
                 return;
-            SubscribeToObservable(d, observer, scrollViewer);
-            SetObservable(d, observer);
+            SubscribeToObservable(d, observable, scrollViewer);
+            SetObservable(d, observable);
         }
 
-        public static void SetThrottle(DependencyObject element, int value) => element.SetValue(ThrottleProperty, (object)value);
+        public static void SetThrottle(DependencyObject element, int value) => element.SetValue(ThrottleProperty, value);
 
         public static int GetThrottle(DependencyObject element) => (int)element.GetValue(ThrottleProperty);
 
@@ -43,10 +41,10 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             // Drop the previous subscription even when the new value is null, so a cleared
             // Observable stops scrolling.
             GetDisposable(d)?.Dispose();
-            if (!(e.NewValue is IObservable<Unit> observer) || !(d is ScrollViewer scrollViewer))
+            if (!(e.NewValue is IObservable<Unit> observable) || !(d is ScrollViewer scrollViewer))
                 return;
-            SubscribeToObservable(d, observer, scrollViewer);
-            SetObservable(d, observer);
+            SubscribeToObservable(d, observable, scrollViewer);
+            SetObservable(d, observable);
         }
 
         private static void SubscribeToObservable(DependencyObject d, IObservable<Unit> observable, ScrollViewer scrollViewer)
@@ -56,17 +54,17 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             // With Throttle 300, signals at 0, 100 and 200 ms cause one scroll at about 500 ms.
             // The throttle timer fires off the UI thread, so ObserveOnDispatcher moves
             // ScrollToHome back onto the dispatcher.
-            IDisposable obj = throttle > 0 ? observable.Throttle<Unit>(TimeSpan.FromMilliseconds((double)throttle)).ObserveOnDispatcher<Unit>().Subscribe<Unit>((Action<Unit>)(_ => UpdateScrollPosition(scrollViewer))) : observable.ObserveOnDispatcher<Unit>().Subscribe<Unit>((Action<Unit>)(_ => UpdateScrollPosition(scrollViewer)));
-            SetDisposable(d, obj);
+            IDisposable subscription = throttle > 0 ? observable.Throttle(TimeSpan.FromMilliseconds(throttle)).ObserveOnDispatcher().Subscribe(_ => UpdateScrollPosition(scrollViewer)) : observable.ObserveOnDispatcher().Subscribe(_ => UpdateScrollPosition(scrollViewer));
+            SetDisposable(d, subscription);
         }
 
         private static void UpdateScrollPosition(ScrollViewer scrollViewer) => scrollViewer.ScrollToHome();
 
-        private static void SetDisposable(DependencyObject element, IDisposable value) => element.SetValue(DisposableProperty, (object)value);
+        private static void SetDisposable(DependencyObject element, IDisposable value) => element.SetValue(DisposableProperty, value);
 
         private static IDisposable GetDisposable(DependencyObject element) => (IDisposable)element.GetValue(DisposableProperty);
 
-        public static void SetObservable(DependencyObject element, IObservable<Unit> value) => element.SetValue(ObservableProperty, (object)value);
+        public static void SetObservable(DependencyObject element, IObservable<Unit> value) => element.SetValue(ObservableProperty, value);
 
         public static IObservable<Unit> GetObservable(DependencyObject element) => (IObservable<Unit>)element.GetValue(ObservableProperty);
     }
