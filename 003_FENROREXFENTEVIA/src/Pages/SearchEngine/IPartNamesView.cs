@@ -4,7 +4,7 @@ using System.Windows;
 namespace FENROREX.FENTEVIA.Pages.SearchEngine
 {
     /// <summary>
-    /// View interface for the <see cref="IPartNamesModel"/>.
+    /// View interface for the <see cref="PartIdsToNamesConverter"/>.
     /// </summary>
     internal interface IPartNamesView
     {

@@ -36,11 +36,9 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
                     continue;
                 }
 
-                int num;
                 if (val is int v)
                 {
-                    num = v;
-                    yield return num;
+                    yield return v;
                     continue;
                 }
 
@@ -49,7 +47,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
                     continue;
                 }
 
-                if (int.TryParse(str, out num))
+                if (int.TryParse(str, out var num))
                 {
                     yield return num;
                 }

@@ -125,14 +125,11 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             // is set, the result is null.
             if (this._searchable.Defect.PartIds == null)
             {
-                var partNames = this.PartNameConverter?.Convert(new object[0], null, this, null);
-                return (string)partNames;
+                return (string)this.PartNameConverter?.Convert(new object[0], null, this, null);
             }
             else
             {
-                var partNames = this.PartNameConverter?.Convert(this._searchable.Defect.PartIds.Cast<object>().ToArray(), null, this, null);
-
-                return (string)partNames;
+                return (string)this.PartNameConverter?.Convert(this._searchable.Defect.PartIds.Cast<object>().ToArray(), null, this, null);
             }
         }
 
@@ -204,8 +201,8 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
             }
 
             // The right-to-left variant appends a right-to-left mark (U+200F) after the divider.
-            var devider = this.LangFlowDirection == FlowDirection.LeftToRight ? " / " : " / \u200F";
-            this.DefectHeader.Add(new SearchableFieldPartString() { Value = devider, Style = StyleEnum.DefectStandardName });
+            var divider = this.LangFlowDirection == FlowDirection.LeftToRight ? " / " : " / \u200F";
+            this.DefectHeader.Add(new SearchableFieldPartString() { Value = divider, Style = StyleEnum.DefectStandardName });
 
             this.DefectHeader.AddRange(
                 this._searchable.DefectNumber.Select(

@@ -19,7 +19,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
     {
         private readonly Func<IViewModel> _ctor;
 
-        public SearchEngineModelFactory(IContentLanguageProvider languageProvider, ILocalizationContext locContext, IDefectIconProvider iconProvider, ISearchEngineModel searchEngine, IJobContext jobContext, IDefectRatingProvider ratingProvider, IFeatureAvailabilityProvider featureProvider) => this._ctor = (Func<IViewModel>)(() => (IViewModel)new SearchEngineViewModel(languageProvider, locContext, iconProvider, searchEngine, jobContext, ratingProvider, featureProvider));
+        public SearchEngineModelFactory(IContentLanguageProvider languageProvider, ILocalizationContext locContext, IDefectIconProvider iconProvider, ISearchEngineModel searchEngine, IJobContext jobContext, IDefectRatingProvider ratingProvider, IFeatureAvailabilityProvider featureProvider) => this._ctor = () => new SearchEngineViewModel(languageProvider, locContext, iconProvider, searchEngine, jobContext, ratingProvider, featureProvider);
 
         /// <summary>
         /// Fixed key under which this factory's view model is looked up.
