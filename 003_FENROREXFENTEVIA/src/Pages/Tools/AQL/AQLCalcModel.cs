@@ -129,11 +129,11 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
                 // Inside the try, like every step of a run that may be superseded.
                 var token = GetToken();
                 await Task.Delay(250, token);
-                var inspectonLevel = CheckLevelsSource[levelIdx];
+                var inspectionLevel = CheckLevelsSource[levelIdx];
                 var majorAQL = GetDouble(NonConfirmableSizeSource[majorIdx]);
                 var minorAQL = GetDouble(NonConfirmableSizeSource[minorIdx]);
                 var lotSize = GetInt(lotSizeStr);
-                if (!_calculator.ParametersAreValid(inspectonLevel, majorAQL, minorAQL, lotSize))
+                if (!_calculator.ParametersAreValid(inspectionLevel, majorAQL, minorAQL, lotSize))
                 {
                     // On invalid input the results are cleared rather than left showing stale
                     // numbers.
@@ -143,7 +143,7 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
                 // Checked before and after calculating, so a run superseded meanwhile does not
                 // publish its results.
                 token.ThrowIfCancellationRequested();
-                var (singleResult, doubleResult) = _calculator.Calculate(inspectonLevel, majorAQL, minorAQL, lotSize);
+                var (singleResult, doubleResult) = _calculator.Calculate(inspectionLevel, majorAQL, minorAQL, lotSize);
                 token.ThrowIfCancellationRequested();
                 await Dispatcher.BeginInvoke(new Action(() => UpdateModel(singleResult, doubleResult)));
             }
@@ -169,30 +169,30 @@ namespace FENROREX.FENTEVIA.Pages.Tools.AQL
         {
             // The order is the lot code, the sample size, the major accept and reject numbers,
             // then the minor accept and reject numbers.
-            var (lot, size, c, d, e, f) = singleResult;
+            var (codeLetter, sampleSize, majorAcceptance, majorRejection, minorAcceptance, minorRejection) = singleResult;
 
-            SinglePlanResult.MajorAcceptanceNumber = c;
-            SinglePlanResult.MajorRejectionNumber = d;
-            SinglePlanResult.MinorAcceptanceNumber = e;
-            SinglePlanResult.MinorRejectionNumber = f;
-            SinglePlanResult.SampleSize = $"{lot} ({size})";
+            SinglePlanResult.MajorAcceptanceNumber = majorAcceptance;
+            SinglePlanResult.MajorRejectionNumber = majorRejection;
+            SinglePlanResult.MinorAcceptanceNumber = minorAcceptance;
+            SinglePlanResult.MinorRejectionNumber = minorRejection;
+            SinglePlanResult.SampleSize = $"{codeLetter} ({sampleSize})";
         }
 
         private void UpdateDoublePlanTable(IDoubleResult doubleResult)
         {
-            var (lot, size, c, d, e, f, secondLot, secondSize, g, h, i, j) = doubleResult;
+            var (codeLetter, sampleSize, majorAcceptance, majorRejection, minorAcceptance, minorRejection, secondCodeLetter, cumulativeSampleSize, secondMajorAcceptance, secondMajorRejection, secondMinorAcceptance, secondMinorRejection) = doubleResult;
 
-            DoublePlanResult.FirstMajorAcceptanceNumber = c;
-            DoublePlanResult.FirstMajorRejectionNumber = d;
-            DoublePlanResult.FirstMinorAcceptanceNumber = e;
-            DoublePlanResult.FirstMinorRejectionNumber = f;
-            DoublePlanResult.SecondMajorAcceptanceNumber = g;
-            DoublePlanResult.SecondMajorRejectionNumber = h;
-            DoublePlanResult.SecondMinorAcceptanceNumber = i;
-            DoublePlanResult.SecondMinorRejectionNumber = j;
-            DoublePlanResult.FirstSampleSize = $"{lot} ({size})";
+            DoublePlanResult.FirstMajorAcceptanceNumber = majorAcceptance;
+            DoublePlanResult.FirstMajorRejectionNumber = majorRejection;
+            DoublePlanResult.FirstMinorAcceptanceNumber = minorAcceptance;
+            DoublePlanResult.FirstMinorRejectionNumber = minorRejection;
+            DoublePlanResult.SecondMajorAcceptanceNumber = secondMajorAcceptance;
+            DoublePlanResult.SecondMajorRejectionNumber = secondMajorRejection;
+            DoublePlanResult.SecondMinorAcceptanceNumber = secondMinorAcceptance;
+            DoublePlanResult.SecondMinorRejectionNumber = secondMinorRejection;
+            DoublePlanResult.FirstSampleSize = $"{codeLetter} ({sampleSize})";
             // Holds a localized label, which is why a language change triggers a recalculation.
-            DoublePlanResult.SecondSampleSize = $"{secondLot} ({CumulativeSize} {secondSize})";
+            DoublePlanResult.SecondSampleSize = $"{secondCodeLetter} ({CumulativeSize} {cumulativeSampleSize})";
         }
 
         private string CumulativeSize
