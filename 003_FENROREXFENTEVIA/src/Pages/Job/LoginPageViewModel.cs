@@ -61,10 +61,10 @@ namespace FENROREX.FENTEVIA.Pages.Job
         /// Lets the view read the id and name from list items typed as object.
         /// </summary>
         public Func<object, int> UserIdGetter =>
-            new Func<object, int>(GetUserId);
+            GetUserId;
 
         public Func<object, string> UserNameGetter =>
-            new Func<object, string>(GetUserName);
+            GetUserName;
 
         private static readonly DependencyPropertyKey AdministratorsKey =
             DependencyProperty.RegisterReadOnly(
@@ -314,7 +314,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
                     // ready-state signal therefore replaces the three subscriptions instead of
                     // stacking duplicates.
                     var subscriptions = new CompositeDisposable(3);
-                    _userContextSubcribtion.Disposable = subscriptions;
+                    _userContextSubscription.Disposable = subscriptions;
 
                     // Emits only when the login state turns false.
                     var loggedOut = userContext
@@ -464,7 +464,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
 
         private readonly Model.Domain.AppDomain.IContextReseterObserver _reseterObserver;
 
-        private readonly SerialDisposable _userContextSubcribtion =
+        private readonly SerialDisposable _userContextSubscription =
             new SerialDisposable();
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace FENROREX.FENTEVIA.Pages.Job
         {
             // Disposing the SerialDisposable also disposes the subscription group it currently
             // holds.
-            _userContextSubcribtion.Dispose();
+            _userContextSubscription.Dispose();
             _subscriptions.Dispose();
             _source?.Dispose();
         }
