@@ -35,7 +35,7 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         private static readonly Logger Logger = LogManager.GetLogger("MessageSenderView");
         private readonly IJobContext _jobContext;
         private readonly ILineDataProvider _lineDataProvider;
-        private readonly IMessenger _messanger;
+        private readonly IMessenger _messenger;
         private readonly IPlanFeaturesProvider _planInfoProvider;
         private string _defectName;
 
@@ -52,18 +52,18 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
         private SendMessageViewState _viewState;
 
         public SendMessageViewModel(
-            IMessenger messanger,
+            IMessenger messenger,
             IJobContext jobContext,
             ILineDataProvider lineDataProvider,
             IPlanFeaturesProvider planInfoProvider)
         {
-            _messanger = messanger;
+            _messenger = messenger;
             _jobContext = jobContext;
             _lineDataProvider = lineDataProvider;
             _planInfoProvider = planInfoProvider;
 
             SendMessage = ReactiveCommand.Create<string>(ExecuteSendMessageCommand);
-            RejectConfirmation = ReactiveCommand.Create(ExecuteRejectConformationCommand);
+            RejectConfirmation = ReactiveCommand.Create(ExecuteRejectConfirmationCommand);
             AcceptConfirmation = ReactiveCommand.Create(ExecuteAcceptConfirmationCommand);
             Close = ReactiveCommand.Create(ExecuteCloseCommand);
 
@@ -234,7 +234,7 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
 
             try
             {
-                await _messanger.SendMessage(message);
+                await _messenger.SendMessage(message);
                 Logger.Info("Message sent.");
                 return Ok();
             }
@@ -278,7 +278,7 @@ namespace FENROREX.FENTEVIA.Pages.Messaging
             ResetState();
         }
 
-        private void ExecuteRejectConformationCommand()
+        private void ExecuteRejectConfirmationCommand()
         {
             ViewState = SendMessageViewState.Ready;
         }
