@@ -34,12 +34,12 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
     public sealed class FixItViewViewModel
         : DependencyObject, IViewModel, IDisposable
     {
-        private readonly ISessionProvider _apiProvider;
+        private readonly ISessionProvider _sessionProvider;
         private readonly IDataLayer _dataLayer;
         private readonly List<IFixItStep> _internalSteps = new List<IFixItStep>();
         private readonly IJobContext _jobContext;
         private readonly IContentLanguageProvider _languageProvider;
-        private readonly IMessenger _messanger;
+        private readonly IMessenger _messenger;
 
         private readonly SerialDisposable _currentView =
             new SerialDisposable();
@@ -91,14 +91,14 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
         private IReadOnlyReactiveCollection<IFixItStep> _fixItHolder;
         private Action _onSendMessageCallback;
 
-        public FixItViewViewModel(IDataLayer dataLayer, IMessenger messanger, IJobContext jobContext,
-            ISessionProvider apiProvider,
+        public FixItViewViewModel(IDataLayer dataLayer, IMessenger messenger, IJobContext jobContext,
+            ISessionProvider sessionProvider,
             IContentLanguageProvider languageProvider)
         {
             _dataLayer = dataLayer;
-            _messanger = messanger;
+            _messenger = messenger;
             _jobContext = jobContext;
-            _apiProvider = apiProvider;
+            _sessionProvider = sessionProvider;
             _languageProvider = languageProvider;
             QuestionAnwerNo = ReactiveCommand.Create(ExecuteQuestionAnswerNoCommand);
             QuestionAnswerYes = ReactiveCommand.CreateFromTask(ExecuteQuestionAnswerYesCommand);
@@ -143,8 +143,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
 
         private bool CanSendFeedback()
         {
-            var isInTrainingMode = IsTrainingMode();
-            return !isInTrainingMode;
+            return !IsTrainingMode();
         }
 
         private IMessage ConstructFeedbackMessage()
@@ -152,7 +151,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
             var internalStep = _internalSteps[_currentIdx];
             var isInTrainingMode = IsTrainingMode();
             return new FixItMessage(internalStep, _jobContext.ContainerContext.CurrentContainer.Value.Id,
-                (int)_apiProvider.Session.Value.Session.LineId,
+                (int)_sessionProvider.Session.Value.Session.LineId,
                 _jobContext.UserContext.CurrentUser.Value.Id, isInTrainingMode);
         }
 
@@ -169,7 +168,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
                     {
                         // A failed send shows Error on this page instead of surfacing through Rx's
                         // default error path.
-                        _messanger.SendMessage(message)
+                        _messenger.SendMessage(message)
                             .Subscribe(_ => { }, _ => { SwitchToSendResultState(FixItFeedbackSendResult.Error); }, () => { });
                     };
                     SendMessageParameter.Parameter.OnMessageSentCallback = _onSendMessageCallback;
@@ -203,7 +202,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
             else
             {
                 var message = ConstructFeedbackMessage();
-                _messanger
+                _messenger
                     .SendMessage(message)
                     .Subscribe(_ => { SwitchToSendResultState(FixItFeedbackSendResult.Ok); },
                         _ => { SwitchToSendResultState(FixItFeedbackSendResult.Error); });
@@ -424,7 +423,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
                 .ObserveOn(Dispatcher)
                 .Subscribe(defect =>
                 {
-                    var ldef = new NewSolutionFeedbackParameters
+                    var feedbackParameters = new NewSolutionFeedbackParameters
                     {
                         Defect = defect,
                         OnMessageSentCallback = _onSendMessageCallback
@@ -432,7 +431,7 @@ namespace FENROREX.FENTEVIA.Pages.FixItViewer
 
                     SendMessageParameter = new OpenPageParameters<NewSolutionFeedbackParameters>
                     {
-                        Parameter = ldef,
+                        Parameter = feedbackParameters,
                         ViewUriKey = "FENTEVIA.Keys.SendMessagePage"
                     };
 
