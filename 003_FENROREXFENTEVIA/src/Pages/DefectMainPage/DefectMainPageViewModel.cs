@@ -24,36 +24,36 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
     public sealed class DefectMainPageViewModel : DependencyObject, IViewModel, INavigationModel, IDisposable
     {
         public static readonly DependencyProperty DefectIconProperty = DependencyProperty.Register(
-            $@"{nameof(DefectIcon)}", typeof(DefectIconView), typeof(DefectMainPageViewModel), new PropertyMetadata(default(DefectIconView)));
+            nameof(DefectIcon), typeof(DefectIconView), typeof(DefectMainPageViewModel), new PropertyMetadata(default(DefectIconView)));
 
 
         public static readonly DependencyProperty DefectIconSliderParametersProperty = DependencyProperty.Register(
-            $@"{nameof(DefectIconSliderParameters)}", typeof(OpenPageParameters<DefectIconSliderParameters>), typeof(DefectMainPageViewModel), new PropertyMetadata(default(OpenPageParameters<DefectIconSliderParameters>)));
+            nameof(DefectIconSliderParameters), typeof(OpenPageParameters<DefectIconSliderParameters>), typeof(DefectMainPageViewModel), new PropertyMetadata(default(OpenPageParameters<DefectIconSliderParameters>)));
 
 
         public static readonly DependencyProperty DefectViewProperty = DependencyProperty.Register("DefectView",
             typeof(DefectView), typeof(DefectMainPageViewModel), new PropertyMetadata(null));
 
         public static readonly DependencyProperty FixItPageParameterProperty = DependencyProperty.Register(
-            $@"{nameof(FixItPageParameter)}", typeof(IViewModelParameter<(int defectId, int lcid)>), typeof(DefectMainPageViewModel), new PropertyMetadata(default(IViewModelParameter<(int defectId, int lcid)>)));
+            nameof(FixItPageParameter), typeof(IViewModelParameter<(int defectId, int lcid)>), typeof(DefectMainPageViewModel), new PropertyMetadata(default(IViewModelParameter<(int defectId, int lcid)>)));
 
         public static readonly DependencyProperty SopPageParameterProperty = DependencyProperty.Register(
-            $@"{nameof(SopPageParameter)}", typeof(IViewModelParameter<(DefectClassificationName, int)>), typeof(DefectMainPageViewModel), new PropertyMetadata(null));
+            nameof(SopPageParameter), typeof(IViewModelParameter<(DefectClassificationName, int)>), typeof(DefectMainPageViewModel), new PropertyMetadata(null));
 
         public static readonly DependencyProperty LangFilterViewProperty = DependencyProperty.Register(
-            $@"{nameof(LangFilterView)}", typeof(ILanguageFilterModel), typeof(DefectMainPageViewModel), new PropertyMetadata(default(ILanguageFilterModel)));
+            nameof(LangFilterView), typeof(ILanguageFilterModel), typeof(DefectMainPageViewModel), new PropertyMetadata(default(ILanguageFilterModel)));
 
         /// <summary>
         /// The empty-array default is one instance shared by every view model.
         /// </summary>
         public static readonly DependencyProperty PartIdsProperty = DependencyProperty.Register(
-            $@"{nameof(PartIds)}", typeof(int[]), typeof(DefectMainPageViewModel), new PropertyMetadata(new int[0]));
+            nameof(PartIds), typeof(int[]), typeof(DefectMainPageViewModel), new PropertyMetadata(new int[0]));
 
         public static readonly DependencyProperty SearchEngineParameterProperty = DependencyProperty.Register(
-            $@"{nameof(SearchEngineParameter)}", typeof(SearchEngineParameter), typeof(DefectMainPageViewModel), new PropertyMetadata(new SearchEngineParameter()));
+            nameof(SearchEngineParameter), typeof(SearchEngineParameter), typeof(DefectMainPageViewModel), new PropertyMetadata(new SearchEngineParameter()));
 
         public static readonly DependencyProperty LangFlowDirectionProperty = DependencyProperty.Register(
-            $@"{nameof(LangFlowDirection)}", typeof(FlowDirection), typeof(DefectMainPageViewModel), new PropertyMetadata(FlowDirection.LeftToRight));
+            nameof(LangFlowDirection), typeof(FlowDirection), typeof(DefectMainPageViewModel), new PropertyMetadata(FlowDirection.LeftToRight));
 
         private readonly IDataLayer _dataLayer;
         private readonly IDefectIconProvider _iconProvider;
@@ -67,13 +67,13 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         private NavigationModelState _internalNavState;
 
         public DefectMainPageViewModel(IDataLayer dataLayer, IDefectIconProvider iconProvider, IContentLanguageProvider languageProvider,
-            IFeatureAvailabilityProvider ap)
+            IFeatureAvailabilityProvider featureProvider)
         {
             _dataLayer = dataLayer;
             _iconProvider = iconProvider;
             _languageProvider = languageProvider;
 
-            ContentAvailability = new DefectMainPagePermissionView(ap.DefectMainPageFeaturesModel);
+            ContentAvailability = new DefectMainPagePermissionView(featureProvider.DefectMainPageFeaturesModel);
 
             SelectPart = FENROREX.Toolkit.Rx.ReactiveCommand.Create<int[]>(ExecuteSelectPartCommand);
         }
@@ -182,7 +182,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         {
             // The icon sequence may report on another thread, so the flag is set through the
             // dispatcher.
-            Dispatcher.BeginInvoke((Action) (() => { DefectView.HaveImages = haveIcon; }), new object[] { });
+            Dispatcher.BeginInvoke((Action) (() => { DefectView.HaveImages = haveIcon; }));
         }
 
         private void UpdateViewModel()
@@ -219,7 +219,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
                 Dispatcher.BeginInvoke((Action) (() =>
                 {
                     UpdateViewModel(defectObservable, initialDefectObservable, partIds, processId);
-                }), new object[] { });
+                }));
         }
 
         private IObservable<IDefect> TryTranslate(IDefect defect, int lcid)

@@ -35,7 +35,7 @@ namespace FENROREX.FENTEVIA.Pages.DefectMainPage
         nameof(Foreground),
         typeof(Brush),
         typeof(Points),
-        new PropertyMetadata(new SolidColorBrush(Color.FromRgb(0xFF, 0xFF, 0xFF)), OnAnyPropertyChanged));
+        new PropertyMetadata(new SolidColorBrush(Colors.White), OnAnyPropertyChanged));
 
     private readonly VisualCollection _visuals;
 

@@ -201,7 +201,7 @@ namespace FENROREX.FENTEVIA.Pages.SearchEngine
 
                 // Queued behind the rows of the restored state, which the model hands over on the
                 // dispatcher.
-                Dispatcher.BeginInvoke((Action) (() => { _isRestored.Value = true; }), new object[] { });
+                Dispatcher.BeginInvoke((Action) (() => { _isRestored.Value = true; }));
             }
         }
 
