@@ -24,32 +24,32 @@ namespace FENROREX.FENTEVIA.Pages
 
         public static Predicate<RoutedEventArgs> MouseWheelDown
         {
-            get { return new Predicate<RoutedEventArgs>(MouseWheelDownPredicate); }
+            get { return MouseWheelDownPredicate; }
         }
 
         public static Predicate<RoutedEventArgs> MouseWheelUp
         {
-            get { return new Predicate<RoutedEventArgs>(MouseWheelUpPredicate); }
+            get { return MouseWheelUpPredicate; }
         }
 
         public static Predicate<RoutedEventArgs> KeyArrowUp
         {
-            get { return new Predicate<RoutedEventArgs>(KeyArrowUpPredicate); }
+            get { return KeyArrowUpPredicate; }
         }
 
         public static Predicate<RoutedEventArgs> KeyArrowDown
         {
-            get { return new Predicate<RoutedEventArgs>(KeyArrowDownPredicate); }
+            get { return KeyArrowDownPredicate; }
         }
 
         public static Predicate<RoutedEventArgs> KeyArrowLeft
         {
-            get { return new Predicate<RoutedEventArgs>(KeyArrowLeftPredicate); }
+            get { return KeyArrowLeftPredicate; }
         }
 
         public static Predicate<RoutedEventArgs> KeyArrowRight
         {
-            get { return new Predicate<RoutedEventArgs>(KeyArrowRightPredicate); }
+            get { return KeyArrowRightPredicate; }
         }
 
         /// <summary>

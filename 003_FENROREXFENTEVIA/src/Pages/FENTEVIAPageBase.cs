@@ -15,7 +15,7 @@ namespace FENROREX.FENTEVIA.Pages
 
         public object Parameters
         {
-            get { return (object)GetValue(ParametersProperty); }
+            get { return GetValue(ParametersProperty); }
             set { SetValue(ParametersProperty, value); }
         }
 

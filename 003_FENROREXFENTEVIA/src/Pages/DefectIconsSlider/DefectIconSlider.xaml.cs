@@ -176,17 +176,17 @@ namespace FENROREX.FENTEVIA.Pages.DefectIconsSlider
             }
 
             await Task.Delay(100);
-            Action<SnapPanel> ace = p => { p.SetElementAtIndex(idx); };
+            Action<SnapPanel> moveToPage = p => { p.SetElementAtIndex(idx); };
 
             // After the awaits this normally resumes on the dispatcher that called it; otherwise
             // the page change is marshalled there at Send priority.
             if (CheckAccess())
             {
-                ace(panel);
+                moveToPage(panel);
             }
             else
             {
-                await Dispatcher.BeginInvoke(new Action(() => ace(panel)), DispatcherPriority.Send);
+                await Dispatcher.BeginInvoke(new Action(() => moveToPage(panel)), DispatcherPriority.Send);
             }
         }
 

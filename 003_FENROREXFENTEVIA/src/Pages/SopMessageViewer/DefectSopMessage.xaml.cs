@@ -96,10 +96,10 @@ namespace FENROREX.FENTEVIA.Pages.SopMessageViewer
         {
             Fp.Map(
                     Fp.Some(parameter as IViewModelParameter<(DefectClassificationName, int)>),
-                    (IViewModelParameter<(DefectClassificationName, int)> p) => p.Parameter)
+                    p => p.Parameter)
                 .Match(
-                    new Action<(DefectClassificationName, int)>(this.UpdateView),
-                    (Action)null);
+                    this.UpdateView,
+                    null);
             
         }
 
